@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class csBossAppearedController : MonoBehaviour
+{
+	public csAnimationReceiver mAnimationReceiver;
+	public UISprite mBossSprite;
+}

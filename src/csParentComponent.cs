@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// MonoBehaviour with empty Start and Update.
+/// </summary>
+public class csParentComponent : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}
