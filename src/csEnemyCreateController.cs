@@ -4338,9 +4338,9 @@ public class csEnemyCreateController : csEventReceiver
 
             for (int i = 0; i < mHeroObj.Count; i++)
             {
-                csHeroBase tHeroObj = mHeroObj[i].GetComponent<csHeroBase>();
+                csHeroBase tHeroBase = mHeroObj[i].GetComponent<csHeroBase>();
 
-                tHeroObj.InBottomSlot();
+                tHeroBase.InBottomSlot();
             }
 
             csPlayerSecure.GetInstance().SetString("BattleHeroCount", "Count_0");

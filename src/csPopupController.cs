@@ -55,8 +55,8 @@ public class csPopupController : csEventReceiver
 		{
 			// Box data is saved before the full save so that the file written next holds the
 			// current box counts.
-			csGameInfoController.GetInstance().SaveItemData("Box");
-			csGameInfoController.GetInstance().SaveItemData("AddBox");
+			csGameInfoController.GetInstance().SaveItemData("Box", true, false);
+			csGameInfoController.GetInstance().SaveItemData("AddBox", true, false);
 			csDataReadWriteManager.GetInstance().SaveData(false);
 			// The 0.7 second delay gives the saves and the closing pop-up time to finish before
 			// the process ends.

@@ -64,7 +64,7 @@ public class csWantedController : csEventReceiver
 		hpbarObj.GetComponent<csHeroProgressBarController>().target = _obj.transform;
 		hpbarObj.GetComponent<csHeroProgressBarController>().gameCamera = mMainCam;
 		hpbarObj.GetComponent<csHeroProgressBarController>().uiCamera = mUiCam;
-		hpbarObj.GetComponent<csHeroProgressBarController>().SetMoneyLabel(_money);
+		hpbarObj.GetComponent<csHeroProgressBarController>().SetMoneyLabel(_money, "0");
 		mWantedBase.mProgressController = hpbarObj.GetComponent<csHeroProgressBarController>();
 		
 		// These run after the progress controller is assigned.

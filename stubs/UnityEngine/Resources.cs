@@ -1,0 +1,67 @@
+// Stand-in for UnityEngine.Resources and the assets it gives: TextAsset, Sprite, Material, placeholder prefabs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		readonly byte[] mBytes;
+		public TextAsset() : this(Array.Empty<byte>()) { }
+		internal TextAsset(byte[] bytes) { mBytes = bytes; }
+		public string text => Encoding.UTF8.GetString(mBytes).TrimStart('\uFEFF');
+		public byte[] bytes => mBytes;
+		public override string ToString() => text;
+	}
+
+	public class Sprite : Object
+	{
+		public Rect rect { get; internal set; }
+	}
+
+	public class Material : Object
+	{
+		public Vector2 mainTextureOffset { get; set; }
+	}
+
+	// Reads the Resources/ folder beside the build output.
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>();
+		static readonly string[] TextExt = { ".xml", ".txt", ".json", ".bytes" };
+		internal static void Clear() => sCache.Clear();
+		static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+		public static Object Load(string path) => Load(path, typeof(Object));
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			string key = systemTypeInstance.Name + ":" + path;
+			if (sCache.TryGetValue(key, out Object found) && found) return found;
+			Object o = Find(path, systemTypeInstance);
+			if (o != null) { o.name = Path.GetFileName(path); sCache[key] = o; }
+			return o;
+		}
+
+		static Object Find(string path, Type type)
+		{
+			string basePath = Path.Combine(Root, path);
+			if (type.IsAssignableFrom(typeof(TextAsset)))
+				foreach (string ext in TextExt)
+					if (File.Exists(basePath + ext)) return new TextAsset(File.ReadAllBytes(basePath + ext));
+			if (type.IsAssignableFrom(typeof(Sprite)) && File.Exists(basePath + ".png"))
+			{
+				byte[] h = new byte[24];
+				using (FileStream f = File.OpenRead(basePath + ".png")) f.ReadExactly(h, 0, 24);
+				int w = h[16] << 24 | h[17] << 16 | h[18] << 8 | h[19], ht = h[20] << 24 | h[21] << 16 | h[22] << 8 | h[23];
+				return new Sprite { rect = new Rect(0f, 0f, w, ht) };
+			}
+			if (type.IsAssignableFrom(typeof(Material)) && File.Exists(basePath + ".mat")) return new Material();
+			if (type.IsAssignableFrom(typeof(GameObject)))
+				return new GameObject(Path.GetFileName(path)) { mTemplate = true, mPlaceholder = true };
+			return null;
+		}
+	}
+}

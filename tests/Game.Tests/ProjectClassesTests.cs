@@ -1,0 +1,50 @@
+// The project's own missing classes: the persistent unique key, the checked PlayerPrefs and the \u decoder.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ProjectClassesTests : IDisposable
+{
+	readonly string mDir = Path.Combine(Path.GetTempPath(), "proj-tests-" + Guid.NewGuid().ToString("N"));
+
+	public ProjectClassesTests()
+	{
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", mDir);
+		EngineHost.Reset();
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
+		if (Directory.Exists(mDir)) Directory.Delete(mDir, true);
+	}
+
+	[Fact]
+	public void UniqueKeySurvivesAReloadOfTheStore()
+	{
+		string key = csStringUtill.GetUniqueKey();
+		Assert.NotEqual("", key);
+		Assert.Equal("", csStringUtill.GetUniqueKeyCloud());
+		// The store (csDataReadWriteManager) goes; the next one reads the save file back.
+		EngineHost.Reset();
+		Assert.Equal(key, csStringUtill.GetUniqueKey());
+	}
+
+	[Fact]
+	public void EncryptedPrefsRefuseAValueWhoseCheckDoesNotMatch()
+	{
+		Assert.Equal("", csEncryptedPlayerPrefs.GetString("PLAYER_SAVED_SERVER_EXPERIENCE"));
+		csEncryptedPlayerPrefs.SetString("PLAYER_SAVED_SERVER_EXPERIENCE", "Y");
+		Assert.Equal("Y", csEncryptedPlayerPrefs.GetString("PLAYER_SAVED_SERVER_EXPERIENCE"));
+		PlayerPrefs.SetString("PLAYER_SAVED_SERVER_EXPERIENCE", "N");
+		Assert.Equal("", csEncryptedPlayerPrefs.GetString("PLAYER_SAVED_SERVER_EXPERIENCE"));
+	}
+
+	[Fact]
+	public void EscapedNonAsciiIsDecoded()
+	{
+		Assert.Equal("한글", csStringUtill.DecodeEncodedNonAsciiCharacters("\\uD55C\\uAE00"));
+	}
+}
