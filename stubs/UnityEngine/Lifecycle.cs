@@ -135,23 +135,40 @@ namespace UnityEngine
 			return set.Contains(f);
 		}
 
+		// A list or array of objects that the code only reads by fixed index (e.g. comic pages [0]..[7]) was filled in the
+		// scene: it gets that many blank entries. One the code adds to is filled at run time and stays as it is.
+		static readonly Dictionary<FieldInfo, int> sIndexed = new Dictionary<FieldInfo, int>();
+
 		static HashSet<FieldInfo> ScanStores(Assembly asm)
 		{
 			sOps = sOps ?? typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static).Select(x => (OpCode)x.GetValue(null)).ToDictionary(o => o.Value);
 			var set = new HashSet<FieldInfo>();
+			var added = new HashSet<FieldInfo>();
 			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			foreach (Type t in asm.GetTypes())
 				foreach (MethodInfo m in t.GetMethods(all))
 				{
 					byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+					FieldInfo last = null;
+					int step = 0, index = -1, n = 0;
+					var loads = new List<(FieldInfo, int)>();
 					for (int i = 0; il != null && i < il.Length;)
 					{
 						short v = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
 						if (!sOps.TryGetValue(v, out OpCode op)) break;
 						i += op.Size;
-						if (op == OpCodes.Stfld)
-							try { set.Add(m.Module.ResolveField(BitConverter.ToInt32(il, i), t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null)); }
+						step++; n++;
+						object operand = null;
+						if (op.OperandType == OperandType.InlineField || op.OperandType == OperandType.InlineMethod)
+							try { operand = m.Module.ResolveMember(BitConverter.ToInt32(il, i), t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null); }
 							catch (ArgumentException) { }
+						if (op == OpCodes.Stfld && operand is FieldInfo sf) set.Add(sf);
+						if (op == OpCodes.Ldfld && operand is FieldInfo lf) { last = lf; step = 0; index = -1; loads.Add((lf, n)); }
+						else if (last != null && step == 1 && op.Name.StartsWith("ldc.i4")) index = op == OpCodes.Ldc_I4_S ? il[i] : op == OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, i) : op.Name.Length > 7 ? op.Name[7] - '0' : -1;
+						else if (last != null && step == 2 && index >= 0 && (op.Name.StartsWith("ldelem") || operand is MethodInfo { Name: "get_Item" }))
+							sIndexed[last] = Math.Max(index + 1, sIndexed.GetValueOrDefault(last));
+						else if (operand is MethodInfo { Name: "Add" or "Insert" or "AddRange" } am && am.DeclaringType.IsGenericType && am.DeclaringType.GetGenericTypeDefinition() == typeof(List<>))
+							foreach (var (lf2, at) in loads) if (n - at <= 8) added.Add(lf2);
 						i += op.OperandType switch
 						{
 							OperandType.InlineNone => 0,
@@ -163,6 +180,7 @@ namespace UnityEngine
 						};
 					}
 				}
+			foreach (FieldInfo f in added) sIndexed.Remove(f);
 			return set;
 		}
 
@@ -175,7 +193,10 @@ namespace UnityEngine
 				for (Type t = c.GetType(); t != null && IsProject(t); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						if (!Serialized(f) || f.GetValue(c) != null) continue;
+						if (!Serialized(f)) continue;
+						object cur = f.GetValue(c);
+						if ((cur == null || cur is IList { Count: 0 }) && sIndexed.TryGetValue(f, out int count)) { f.SetValue(c, MakeList(c.mGameObject, f, count) ?? cur); continue; }
+						if (cur != null) continue;
 						object v = Make(c.mGameObject, f.FieldType, f.Name);
 						if (v != null) f.SetValue(c, v);
 					}
@@ -196,6 +217,20 @@ namespace UnityEngine
 			if (el != null && (el == typeof(GameObject) || typeof(Component).IsAssignableFrom(el)))
 				return ft.IsArray ? Array.CreateInstance(el, 0) : Activator.CreateInstance(ft);
 			return null;
+		}
+
+		static IList MakeList(GameObject owner, FieldInfo f, int count)
+		{
+			Type ft = f.FieldType, el = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+			if (el == null || (el != typeof(GameObject) && !typeof(Component).IsAssignableFrom(el))) return null;
+			IList list = ft.IsArray ? Array.CreateInstance(el, count) : (IList)Activator.CreateInstance(ft);
+			for (int i = 0; i < count; i++)
+			{
+				GameObject go = NewChild(owner, f.Name + "_" + i);
+				object v = el == typeof(GameObject) ? go : el == typeof(Transform) ? go.transform : el.IsAbstract ? null : (object)go.AddComponent(el);
+				if (ft.IsArray) list[i] = v; else list.Add(v);
+			}
+			return list;
 		}
 
 		static GameObject NewChild(GameObject owner, string name)
