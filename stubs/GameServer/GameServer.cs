@@ -4,7 +4,8 @@
 // Start: dotnet run --project stubs/GameServer -- --urls http://127.0.0.1:5080
 // Settings (command line --Name value, or environment): DataFile (default gameserver-data.json in the
 // current directory), GameVersion (default: csStringUtill.CURRENT_GAME_VERSION read from src/csStringUtill.cs),
-// RankDays (length of a ranking period, default 7).
+// RankDays (length of a ranking period, default 7), EventHero (the hero key written as the event hero when the data
+// file names none, default Hero_65; its event runs from that day for RankDays days).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -40,7 +41,7 @@ public static class GameServerApp
 	{
 		WebApplication app = WebApplication.CreateBuilder(args).Build();
 		var server = new Server(app.Configuration["DataFile"] ?? "gameserver-data.json",
-			app.Configuration["GameVersion"] ?? GameVersionFromSource(), int.Parse(app.Configuration["RankDays"] ?? "7"));
+			app.Configuration["GameVersion"] ?? GameVersionFromSource(), int.Parse(app.Configuration["RankDays"] ?? "7"), app.Configuration["EventHero"] ?? "Hero_65");
 		app.Run(server.Handle);
 		return app;
 	}
@@ -54,11 +55,11 @@ public static class GameServerApp
 	}
 }
 
-// What the server keeps (the data file). Coupons, mails, target mails, the event hero and events are
-// added by hand; the rest is written by the requests.
+// What the server keeps (the data file). Coupons, mails, target mails, the event hero (else a default is written)
+// and events are added by hand; the rest is written by the requests.
 class Data
 {
-	public EventHero EventHero;                              // CheckEventHero.php; none: empty answer
+	public EventHero EventHero;                              // CheckEventHero.php; none: the default is written
 	public List<string> Events = new();                      // CheckGameEvent.php, e.g. "EVENT_CHRISTMAS"
 	public Dictionary<string, string> Nicks = new();         // uid -> nickname
 	public Dictionary<string, CloudSave> Saves = new();      // uid -> last cloud save
@@ -82,13 +83,13 @@ class Server
 {
 	static readonly JsonSerializerOptions Opt = new() { IncludeFields = true, WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
 		PropertyNamingPolicy = JsonNamingPolicy.CamelCase, DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull };
-	readonly string mFile, mVersion;
+	readonly string mFile, mVersion, mEventHero;
 	readonly int mRankDays;
 	readonly object mLock = new();
 
-	public Server(string _file, string _version, int _rankDays)
+	public Server(string _file, string _version, int _rankDays, string _eventHero)
 	{
-		mFile = _file; mVersion = _version; mRankDays = _rankDays;
+		mFile = _file; mVersion = _version; mRankDays = _rankDays; mEventHero = _eventHero;
 	}
 
 	public async Task Handle(HttpContext ctx)
@@ -119,14 +120,17 @@ class Server
 		switch (name)
 		{
 		case "CheckEventHero.php":
-			return d.EventHero == null ? "" : Xml("begin", d.EventHero.Begin, "end", d.EventHero.End, "heroKey", d.EventHero.HeroKey);
+			// The game reads a hero key at every start (event popup, gacha): one is always named.
+			d.EventHero ??= new EventHero { Begin = DateTime.Today.ToString("yyyy-MM-dd"), End = DateTime.Today.AddDays(mRankDays).ToString("yyyy-MM-dd"), HeroKey = mEventHero };
+			return Xml("begin", d.EventHero.Begin, "end", d.EventHero.End, "heroKey", d.EventHero.HeroKey);
 		case "CheckGameEvent.php":
 			return Xml(d.Events.SelectMany(e => new[] { "event", e }).ToArray());
 		case "checkusertime.php":
 			return DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
 		case "VersionCheckAndroid.php":
 		{
-			string v = Get(f, "version"), now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+			// The day only: the intro resets the daily counters when it differs from the saved one and parses its third field as the day.
+			string v = Get(f, "version"), now = DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 			if (v == "") return Xml("error", "2", "text", Uri.EscapeDataString("버전 정보가 없습니다."), "time", now);
 			if (CompareVersion(v, mVersion) < 0)
 				return Xml("error", "1", "text", Uri.EscapeDataString("새 버전(" + mVersion + ")이 나왔습니다. 업데이트해 주세요."), "time", now);

@@ -12,7 +12,7 @@ public class UIWidget : MonoBehaviour
 
 public class UILabel : UIWidget
 {
-	public string text = "";
+	public string text { get; set; } = "";	// what an input shows as typed: the player types with "tap <label> set_text <text>"
 }
 
 // The sprite names an atlas holds (none unless the host lists them).

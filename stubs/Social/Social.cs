@@ -42,7 +42,16 @@ namespace UnityEngine.SocialPlatforms
 		public bool authenticated { get; set; }
 		public string id { get { return "local_player"; } }
 		public string userName { get { return "Player"; } }
-		public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
+		// The answer comes on a later frame, as the real sign-in's does: after the caller's Start has run on.
+		public void Authenticate(Action<bool> callback) { new GameObject("SignIn").AddComponent<SignIn>().Set(this, callback); }
+	}
+
+	class SignIn : MonoBehaviour
+	{
+		LocalUser mUser;
+		Action<bool> mCallback;
+		public void Set(LocalUser user, Action<bool> callback) { mUser = user; mCallback = callback; }
+		void Update() { mUser.authenticated = true; Destroy(gameObject); mCallback?.Invoke(true); }
 	}
 
 	public class Local : ISocialPlatform

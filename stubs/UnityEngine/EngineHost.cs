@@ -80,9 +80,12 @@ namespace UnityEngine
 		internal static void EndBatch()
 		{
 			if (--sBatchDepth > 0) return;
-			var added = sBatch.ToList();
+			// As a scene file loads whole before any Awake: what the fill makes is filled too before anything wakes.
+			var added = new List<Component>();
+			sBatchDepth++;
+			for (int i = 0; i < sBatch.Count; i++) { added.Add(sBatch[i]); Placeholders.Fill(sBatch[i]); }
 			sBatch.Clear();
-			foreach (Component c in added) Placeholders.Fill(c);
+			sBatchDepth--;
 			foreach (Component c in added) if (c.mGameObject.activeInHierarchy) Lifecycle.Activate(c);
 		}
 
@@ -125,22 +128,25 @@ namespace UnityEngine
 					if (!mb.mDestroyed) Lifecycle.Message(mb, method, args);
 		}
 
-		/// <summary>Calls a public or private method by name on a component, converting text arguments to its parameter types.
+		/// <summary>Calls a public or private method by name on a component, converting text arguments to its parameter types
+		/// (a Dictionary&lt;string, string&gt; from "key=value,key=value").
 		/// Returns false when no method of that name takes that many arguments.</summary>
 		public static bool Call(Component target, string method, params string[] args)
 		{
 			MethodInfo m = null;
 			for (Type t = target.GetType(); t != null && m == null; t = t.BaseType)
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+					.FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= args.Length && x.GetParameters().Skip(args.Length).All(p => p.IsOptional));
 			if (m == null) return false;
 			ParameterInfo[] ps = m.GetParameters();
-			var values = new object[args.Length];
+			var values = new object[ps.Length];
+			for (int i = args.Length; i < ps.Length; i++) values[i] = ps[i].DefaultValue;	// optional parameters keep their defaults
 			for (int i = 0; i < args.Length; i++)
 			{
 				Type pt = ps[i].ParameterType;
 				values[i] = pt == typeof(string) ? args[i] : pt.IsEnum ? Enum.Parse(pt, args[i], true)
 					: pt == typeof(GameObject) ? GameObject.Find(args[i])
+					: pt == typeof(Dictionary<string, string>) ? args[i].Split(',').Select(kv => kv.Split('=', 2)).ToDictionary(kv => kv[0], kv => kv.Length > 1 ? kv[1] : "")	// e.g. RESULT=0
 					: System.Convert.ChangeType(args[i], pt, CultureInfo.InvariantCulture);
 			}
 			if (target is MonoBehaviour mb) Lifecycle.Run(mb, m, values);

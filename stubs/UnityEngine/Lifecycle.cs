@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -135,9 +136,12 @@ namespace UnityEngine
 			return set.Contains(f);
 		}
 
-		// A list or array of objects that the code only reads by fixed index (e.g. comic pages [0]..[7]) was filled in the
+		// A list or array of objects that the code only reads by index (e.g. comic pages [0]..[7]) was filled in the
 		// scene: it gets that many blank entries. One the code adds to is filled at run time and stays as it is.
 		static readonly Dictionary<FieldInfo, int> sIndexed = new Dictionary<FieldInfo, int>();
+
+		// An object the code shows only when hidden (if (!mMessageObj.activeSelf) ... SetActive(true)) was hidden in the scene.
+		static readonly HashSet<FieldInfo> sHidden = new HashSet<FieldInfo>();
 
 		static HashSet<FieldInfo> ScanStores(Assembly asm)
 		{
@@ -150,8 +154,10 @@ namespace UnityEngine
 				{
 					byte[] il = m.GetMethodBody()?.GetILAsByteArray();
 					FieldInfo last = null;
-					int step = 0, index = -1, n = 0;
+					int step = 0, index = -1, n = 0, k = -1, kAt = -1, bound = 0;
 					var loads = new List<(FieldInfo, int)>();
+					var varIndexed = new HashSet<FieldInfo>();
+					FieldInfo shown = null;
 					for (int i = 0; il != null && i < il.Length;)
 					{
 						short v = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
@@ -162,11 +168,19 @@ namespace UnityEngine
 						if (op.OperandType == OperandType.InlineField || op.OperandType == OperandType.InlineMethod)
 							try { operand = m.Module.ResolveMember(BitConverter.ToInt32(il, i), t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null); }
 							catch (ArgumentException) { }
+						if (op.Name.StartsWith("ldc.i4")) { k = op == OpCodes.Ldc_I4_S ? il[i] : op == OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, i) : op.Name.Length > 7 ? op.Name[7] - '0' : -1; kAt = n; }
+						else if (kAt == n - 1 && k >= 2 && k <= 64 && op.Name.Length >= 3 && op.Name[0] is 'c' or 'b' && op.Name[1..3] is "lt" or "gt" or "ge" or "le") bound = Math.Max(bound, k);
 						if (op == OpCodes.Stfld && operand is FieldInfo sf) set.Add(sf);
+						if (op == OpCodes.Ldfld) shown = null;
+						if (step == 1 && operand is MethodInfo { Name: "get_activeSelf" }) shown = last;
+						else if (step == 2 && shown != null && (op == OpCodes.Brtrue || op == OpCodes.Brtrue_S || op == OpCodes.Ldc_I4_0)) sHidden.Add(shown);
 						if (op == OpCodes.Ldfld && operand is FieldInfo lf) { last = lf; step = 0; index = -1; loads.Add((lf, n)); }
-						else if (last != null && step == 1 && op.Name.StartsWith("ldc.i4")) index = op == OpCodes.Ldc_I4_S ? il[i] : op == OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, i) : op.Name.Length > 7 ? op.Name[7] - '0' : -1;
+						else if (last != null && step == 1 && op.Name.StartsWith("ldc.i4")) index = k;
+						else if (last != null && step == 1 && (op.Name.StartsWith("ldloc") || op.Name.StartsWith("ldarg"))) index = -2;
 						else if (last != null && step == 2 && index >= 0 && (op.Name.StartsWith("ldelem") || operand is MethodInfo { Name: "get_Item" }))
 							sIndexed[last] = Math.Max(index + 1, sIndexed.GetValueOrDefault(last));
+						else if (last != null && step == 2 && index == -2 && (op.Name.StartsWith("ldelem") || operand is MethodInfo { Name: "get_Item" }))
+							varIndexed.Add(last);
 						else if (operand is MethodInfo { Name: "Add" or "Insert" or "AddRange" } am && am.DeclaringType.IsGenericType && am.DeclaringType.GetGenericTypeDefinition() == typeof(List<>))
 							foreach (var (lf2, at) in loads) if (n - at <= 8) added.Add(lf2);
 						i += op.OperandType switch
@@ -179,6 +193,8 @@ namespace UnityEngine
 							_ => 4,
 						};
 					}
+					// Read by a variable index: the scene held as many as the method's largest small constant bound (e.g. i < 15).
+					if (bound > 0) foreach (FieldInfo f in varIndexed) sIndexed[f] = Math.Max(bound, sIndexed.GetValueOrDefault(f));
 				}
 			foreach (FieldInfo f in added) sIndexed.Remove(f);
 			return set;
@@ -195,10 +211,11 @@ namespace UnityEngine
 					{
 						if (!Serialized(f)) continue;
 						object cur = f.GetValue(c);
-						if ((cur == null || cur is IList { Count: 0 }) && sIndexed.TryGetValue(f, out int count)) { f.SetValue(c, MakeList(c.mGameObject, f, count) ?? cur); continue; }
+						if ((cur == null || cur is IList { Count: 0 }) && (SceneLists.TryGetValue(t.Name + "." + f.Name, out int count) || sIndexed.TryGetValue(f, out count))) { f.SetValue(c, MakeList(c.mGameObject, f, count) ?? cur); continue; }
 						if (cur != null) continue;
 						object v = Make(c.mGameObject, f.FieldType, f.Name);
 						if (v != null) f.SetValue(c, v);
+						if (v is GameObject hidden && sHidden.Contains(f)) hidden.SetActive(false);
 					}
 			}
 			finally { sDepth--; }
@@ -218,6 +235,12 @@ namespace UnityEngine
 				return ft.IsArray ? Array.CreateInstance(el, 0) : Activator.CreateInstance(ft);
 			return null;
 		}
+
+		// Lists whose length only the scene file knew: Resources/scene-lists.txt, "<class>.<field> <count>" a line.
+		static Dictionary<string, int> sSceneLists;
+		static Dictionary<string, int> SceneLists => sSceneLists ??= File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", "scene-lists.txt"))
+			? File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "scene-lists.txt")).Select(l => l.Split(' ')).Where(w => w.Length >= 2).ToDictionary(w => w[0], w => int.Parse(w[1]))
+			: new Dictionary<string, int>();
 
 		static IList MakeList(GameObject owner, FieldInfo f, int count)
 		{

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -60,7 +61,22 @@ namespace UnityEngine
 			}
 			if (type.IsAssignableFrom(typeof(Material)) && File.Exists(basePath + ".mat")) return new Material();
 			if (type.IsAssignableFrom(typeof(GameObject)))
-				return new GameObject(Path.GetFileName(path)) { mTemplate = true, mPlaceholder = true };
+			{
+				var go = new GameObject(Path.GetFileName(path)) { mTemplate = true, mPlaceholder = true };
+				// <path>.prefab names the project components the prefab carries, one a line ("class [field=value ...]"),
+				// e.g. a subclass the code asks for by its base, or a value set in the inspector
+				if (File.Exists(basePath + ".prefab"))
+					foreach (string[] w in File.ReadAllLines(basePath + ".prefab").Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)).Where(w => w.Length > 0))
+						foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+							if (asm.GetType(w[0]) is Type t)
+							{
+								Component c = go.AddComponent(t);
+								foreach (string[] kv in w.Skip(1).Select(x => x.Split('=', 2)))
+									t.GetField(kv[0]).SetValue(c, Convert.ChangeType(kv[1], t.GetField(kv[0]).FieldType, System.Globalization.CultureInfo.InvariantCulture));
+								break;
+							}
+				return go;
+			}
 			return null;
 		}
 	}
