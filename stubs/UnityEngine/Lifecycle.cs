@@ -174,6 +174,7 @@ namespace UnityEngine
 						if (op == OpCodes.Ldfld) shown = null;
 						if (step == 1 && operand is MethodInfo { Name: "get_activeSelf" }) shown = last;
 						else if (step == 2 && shown != null && (op == OpCodes.Brtrue || op == OpCodes.Brtrue_S || op == OpCodes.Ldc_I4_0)) sHidden.Add(shown);
+						if (step == 1 && operand is MethodInfo { Name: "get_gameObject" }) step = 0;	// a component's object (mGrid.gameObject.activeSelf): the same
 						if (op == OpCodes.Ldfld && operand is FieldInfo lf) { last = lf; step = 0; index = -1; loads.Add((lf, n)); }
 						else if (last != null && step == 1 && op.Name.StartsWith("ldc.i4")) index = k;
 						else if (last != null && step == 1 && (op.Name.StartsWith("ldloc") || op.Name.StartsWith("ldarg"))) index = -2;
@@ -213,22 +214,24 @@ namespace UnityEngine
 						object cur = f.GetValue(c);
 						if ((cur == null || cur is IList { Count: 0 }) && (SceneLists.TryGetValue(t.Name + "." + f.Name, out int count) || sIndexed.TryGetValue(f, out count))) { f.SetValue(c, MakeList(c.mGameObject, f, count) ?? cur); continue; }
 						if (cur != null) continue;
-						object v = Make(c.mGameObject, f.FieldType, f.Name);
+						object v = Make(c.mGameObject, f.FieldType, f.Name, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Count(g => g.FieldType == f.FieldType && Serialized(g)) > 1);
 						if (v != null) f.SetValue(c, v);
-						if (v is GameObject hidden && sHidden.Contains(f)) hidden.SetActive(false);
+						if (sHidden.Contains(f) && (v as GameObject ?? (v is Component h && !IsProject(h.GetType()) ? h.gameObject : null)) is GameObject hidden) hidden.SetActive(false);
 					}
 			}
 			finally { sDepth--; }
 		}
 
-		static object Make(GameObject owner, Type ft, string name)
+		// A project class is the scene's one instance (a controller), unless the component has two fields of it (yes/no buttons): one each,
+		// on the child of the field's name where the prefab has one.
+		static object Make(GameObject owner, Type ft, string name, bool own)
 		{
-			if (ft == typeof(GameObject)) return NewChild(owner, name);
+			if (ft == typeof(GameObject)) return (owner.transform.root.gameObject.mTemplate ? owner.transform.Find(name)?.gameObject : null) ?? NewChild(owner, name);
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
 				if (ft == typeof(Transform)) return NewChild(owner, name).transform;
-				if (IsProject(ft)) return SceneInstance(ft);
-				return ft.IsAbstract ? null : NewChild(owner, name).AddComponent(ft);
+				if (IsProject(ft) && (!own || ft.IsAbstract)) return PrefabPart(owner, ft) ?? SceneInstance(ft);
+				return ft.IsAbstract ? null : (owner.transform.Find(name)?.gameObject ?? NewChild(owner, name)).GetComponent(ft);
 			}
 			Type el = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 			if (el != null && (el == typeof(GameObject) || typeof(Component).IsAssignableFrom(el)))
@@ -249,7 +252,7 @@ namespace UnityEngine
 			IList list = ft.IsArray ? Array.CreateInstance(el, count) : (IList)Activator.CreateInstance(ft);
 			for (int i = 0; i < count; i++)
 			{
-				GameObject go = NewChild(owner, f.Name + "_" + i);
+				GameObject go = (owner.transform.root.gameObject.mTemplate ? owner.transform.Find(f.Name + "_" + i)?.gameObject : null) ?? NewChild(owner, f.Name + "_" + i);
 				object v = el == typeof(GameObject) ? go : el == typeof(Transform) ? go.transform : el.IsAbstract ? null : (object)go.AddComponent(el);
 				if (ft.IsArray) list[i] = v; else list.Add(v);
 			}
@@ -262,6 +265,10 @@ namespace UnityEngine
 			go.transform.SetParent(owner.transform, false);
 			return go;
 		}
+
+		// In a prefab (a template), a project class it carries itself (Resources/<path>.prefab) is that part; an object, its child of that name.
+		static Component PrefabPart(GameObject owner, Type t) => owner.transform.root.gameObject.mTemplate
+			? owner.transform.root.gameObject.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType) : null;
 
 		// The scene's single instance of a project class: a live one, else one made now.
 		internal static Component SceneInstance(Type t)

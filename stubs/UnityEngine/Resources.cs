@@ -64,20 +64,41 @@ namespace UnityEngine
 			{
 				var go = new GameObject(Path.GetFileName(path)) { mTemplate = true, mPlaceholder = true };
 				// <path>.prefab names the project components the prefab carries, one a line ("class [field=value ...]"),
-				// e.g. a subclass the code asks for by its base, or a value set in the inspector
+				// e.g. a subclass the code asks for by its base, or a value set in the inspector; an engine component by its full
+				// name (UnityEngine.BoxCollider2D); "tag=<tag>": the root's tag
+				// "child/class": the part sits on a child of that name, hidden as the prefab left it until the code shows it.
+				// A GameObject field's value (mDestroyObj=root) is the prefab's root.
+				// All parts are on before any is wired, as a prefab file loads whole.
+				EngineHost.BeginBatch();
+				try
+				{
 				if (File.Exists(basePath + ".prefab"))
 					foreach (string[] w in File.ReadAllLines(basePath + ".prefab").Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)).Where(w => w.Length > 0))
-						foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-							if (asm.GetType(w[0]) is Type t)
+						if (w[0].StartsWith("tag=")) go.tag = w[0].Substring(4);
+						else foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+							if (asm.GetType(w[0].Split('/')[^1]) is Type t)
 							{
-								Component c = go.AddComponent(t);
+								Component c = Part(go, w[0]).AddComponent(t);
 								foreach (string[] kv in w.Skip(1).Select(x => x.Split('=', 2)))
-									t.GetField(kv[0]).SetValue(c, Convert.ChangeType(kv[1], t.GetField(kv[0]).FieldType, System.Globalization.CultureInfo.InvariantCulture));
+									t.GetField(kv[0]).SetValue(c, t.GetField(kv[0]).FieldType == typeof(GameObject) ? go : Convert.ChangeType(kv[1], t.GetField(kv[0]).FieldType, System.Globalization.CultureInfo.InvariantCulture));
 								break;
 							}
+				}
+				finally { EngineHost.EndBatch(); }
 				return go;
 			}
 			return null;
+		}
+
+		static GameObject Part(GameObject go, string path)
+		{
+			foreach (string n in path.Split('/').SkipLast(1))
+			{
+				Transform ch = go.transform.Find(n);
+				if (ch == null) { ch = new GameObject(n) { mActiveSelf = false, mPlaceholder = true }.transform; ch.SetParent(go.transform, false); }
+				go = ch.gameObject;
+			}
+			return go;
 		}
 	}
 }

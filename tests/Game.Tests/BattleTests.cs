@@ -19,9 +19,11 @@ public class BattleTests
 		EngineHost.RunSeconds(5);
 		GameWorld.Tap("csTutorialController", "ButtonActionEnter");
 		GameWorld.Tap("csTutorialController", "ButtonActionAdviceSuccess");
-		for (int i = 2; i <= 8; i++)
+		// What ends each step: the guide panel's clips (the skill's sword aura kills the enemy, which drops the chest and
+		// its guide arrow), then the chest taken, the box opened and the hero bought (their pay is left out).
+		foreach (string tag in new[] { "HeroAnimationEnd", "MoveAnimationEnd", "AttackAnimationEnd", "SkillAnimationEnd", "BoxGet", "BoxOpenClear", "TutorialEnd" })
 		{
-			GameWorld.Tap("csTutorialController", "Listener", "HeroAnimationEnd");
+			GameWorld.Tap("csTutorialController", "Listener", tag);
 			EngineHost.RunSeconds(5);
 			GameWorld.Tap("csTutorialController", "ButtonActionEnter");
 			EngineHost.RunSeconds(1);
@@ -54,6 +56,19 @@ public class BattleTests
 			EngineHost.RunSeconds(0.5f);
 		}
 	}
+
+	// A finger's tap on the dove, where the UI camera shows it: the dove's own raycast finds its collider.
+	static void Touch(csDoveController _dove)
+	{
+		Vector3 at = _dove.mUiCam.WorldToScreenPoint(_dove.transform.position);
+		Input.SetTouch(TouchPhase.Began, at);
+		EngineHost.Step();
+		Input.SetTouch(TouchPhase.Ended, at);
+		EngineHost.Step();
+		EngineHost.Step();	// the popup's Start
+	}
+
+	static csDoveController Dove(string _state) => All<csDoveController>().FirstOrDefault(d => d.mDoveState == _state);
 
 	static string Get(string _key) => csPlayerSecure.GetInstance().GetString(_key);
 	static string Count(string _key) => csCashItemInfoManager.GetInstance().GetItemCount(_key);
@@ -169,9 +184,13 @@ public class BattleTests
 	{
 		using var w = new GameWorld(_server: true);
 		ToBattle(w);
-		Assert.True(GameWorld.StepUntil(() => GameWorld.Find<csDoveController>() != null, 60 * 400));
+		GameWorld.Tap("csHeroEventPopupController", "ButtonActionClose");	// the event popup that the tutorial's end opens
+		Assert.True(GameWorld.StepUntil(() => Dove("Black") != null));	// the black dove comes first: its deal is left
+		Touch(Dove("Black"));
+		GameWorld.Tap("csDealController", "ButtonActionExit");
+		Assert.True(GameWorld.StepUntil(() => Dove("White") != null, 60 * 400));
 		string charges = Count("QuestCount");
-		GameWorld.Tap("csPopupController", "QuestScrollPopupCreate");	// what the dove's touch opens (csDoveController.DoveThouch)
+		Touch(Dove("White"));
 		GameWorld.Tap("csQuestScrollController", "ButtonActionOk");
 		Assert.Equal(int.Parse(charges) - 1, int.Parse(Count("QuestCount")));
 		Assert.Single(csPlayerInfoManager.GetInstance().GetQuestInfo());
@@ -211,13 +230,14 @@ public class BattleTests
 	{
 		using var w = new GameWorld(_server: true);
 		ToBattle(w);
+		GameWorld.Tap("csHeroEventPopupController", "ButtonActionClose");	// a touch counts with no popup open
 		csCashItemInfoManager.GetInstance().AddItemCount("CurrentGem", "1000", false);
-		GameWorld.StepUntil(() => All<csDoveController>().Any(d => d.mDoveState == "Black"));	// the tutorial's end starts the dove timer
-		csDoveController dove = All<csDoveController>().Single(d => d.mDoveState == "Black");
+		GameWorld.StepUntil(() => Dove("Black") != null);	// the tutorial's end starts the dove timer
+		csDoveController dove = Dove("Black");
 		long salary = long.Parse(Count("YearSalary"));
 		string deals = Get("DealCount");
-		GameWorld.Tap("csPopupController", "DealPopupCreate");	// what the dove's touch does (csDoveController.DoveThouch)
-		UnityEngine.Object.Destroy(dove.gameObject);
+		Touch(dove);
+		Assert.True(dove == null);	// the touched dove flies off
 		GameWorld.Tap("csDealController", "ButtonActionGemDeal");
 		GameWorld.Tap("csDealController", "Listener", "GemDealYes");
 		EngineHost.RunSeconds(4);
@@ -231,6 +251,30 @@ public class BattleTests
 		GameWorld.Tap("csBlackDoveCreatePopup", "ButtonActionGem");
 		Assert.Equal(int.Parse(gems) - 5, int.Parse(Count("CurrentGem")));
 		Assert.Contains(All<csDoveController>(), d => d.mDoveState == "Black");
+	}
+
+	[Fact]
+	public void TheNormalDealSpendsHonorAndFailsThreeTimesInTen()
+	{
+		using var w = new GameWorld(_server: true);
+		ToBattle(w);
+		csCashItemInfoManager.GetInstance().AddItemCount("CurrentHonor", "200", false);
+		long salary = long.Parse(Count("YearSalary"));
+		GameWorld.Tap("csPopupController", "DealPopupCreate");	// what the black dove's touch opens
+		UnityEngine.Random.InitState(2);	// the roll: 77, a fail
+		GameWorld.Tap("csDealController", "ButtonActionNormalDeal");
+		EngineHost.RunSeconds(4);
+		Assert.Equal("100", Count("CurrentHonor"));
+		Assert.Equal(salary, long.Parse(Count("YearSalary")));
+		Assert.Equal("", Get("DealCount"));
+		GameWorld.Tap("csDealController", "ButtonActionShow");
+		UnityEngine.Random.InitState(3);	// 29, a success, and 4% more
+		GameWorld.Tap("csDealController", "ButtonActionNormalDeal");
+		EngineHost.RunSeconds(4);
+		GameWorld.Tap("csDealController", "ButtonActionSign");
+		EngineHost.RunSeconds(4);
+		Assert.Equal("0", Count("CurrentHonor"));
+		Assert.InRange(long.Parse(Count("YearSalary")), salary * 105 / 100, salary * 107 / 100 + 10000);
 	}
 
 	[Fact]
@@ -249,6 +293,27 @@ public class BattleTests
 		ore.SubHp(ore.mMaxHp, hero.gameObject, true);
 		EngineHost.Step();
 		Assert.Equal(gold + 24000, int.Parse(Count("CurrentGold")));
+		GameWorld.Tap("csGoldMineClearController", "ButtonActionOk");
+		EngineHost.RunSeconds(1);
+		Assert.Equal("Number_1", Get("MapNumber"));
+	}
+
+	[Fact]
+	public void TheGoldMineRunsOutAfterTwoMinutesAndALateOrePaysNothing()
+	{
+		using var w = new GameWorld(_server: true);
+		ToBattle(w);
+		csHeroBase hero = Deploy(0);
+		GameWorld.Tap("csMapButtonController", "Listener", "ButtonReady", "RESULT=10");
+		GameWorld.Tap("csGoldMineEnterController", "ButtonActionGoldMine1");
+		GameWorld.StepUntil(() => All<csEnemyBase>().Any(e => e.mIsGold));
+		string gold = Count("CurrentGold");
+		EngineHost.RunSeconds(125);	// two minutes on the clock
+		Assert.Contains(Program.Screen(), l => l.EndsWith("GoldMineFailPanel(Clone)"));
+		csEnemyBase ore = All<csEnemyBase>().Single(e => e.mIsGold);
+		ore.SubHp(ore.mMaxHp, hero.gameObject, true);
+		EngineHost.Step();
+		Assert.Equal(gold, Count("CurrentGold"));
 		GameWorld.Tap("csGoldMineClearController", "ButtonActionOk");
 		EngineHost.RunSeconds(1);
 		Assert.Equal("Number_1", Get("MapNumber"));
@@ -319,6 +384,21 @@ public class BattleTests
 		GameWorld.Tap("csDavilEnterPopup", "Listener", "GemEnterYes");
 		Assert.Equal("Number_8", Get("StorySceneNumber"));
 		Assert.Contains("\"floor\":26", File.ReadAllText(w.ServerDataFile).Replace(" ", "").ToLowerInvariant());	// the server stand-in keeps the best floor
+		Story();
+		Assert.True(GameWorld.StepUntil(() => EngineHost.ActiveScene == "SceneBattle"));
+		EngineHost.RunSeconds(1);
+		Assert.Equal("Number_8", Get("MapNumber"));
+		hero = Deploy(0);
+		GameWorld.Tap("csEnemyCreateController", "ButtonActionBossCreate");
+		GameWorld.Tap("csEnemyCreateController", "Listener", "BossWarningEnd");
+		boss = All<csEnemyBase>().Single(e => e.mIsBoss);
+		boss.SubHp(boss.mMaxHp * 3, hero.gameObject, true);
+		GameWorld.Tap("csEnemyCreateController", "Listener", "BlackCoverOn");
+		Assert.EndsWith(" 2" + LO.UILabelString("Text_1_145"), GameWorld.Find<csEnemyCreateController>().mStageLabel.text);
+		GameWorld.Tap("csMapButtonController", "Listener", "ButtonReady", "RESULT=0");
+		EngineHost.RunSeconds(1);
+		Assert.DoesNotContain("\"C\"", File.ReadAllText(w.ServerDataFile));	// heaven's first floors (under 26) go unranked
+		Assert.Equal("Number_1", Get("MapNumber"));
 	}
 
 	[Fact]
@@ -377,7 +457,7 @@ public class BattleTests
 		Dictionary<string, string> row = csPlayerInfoManager.GetInstance().GetXmlData("Dragon", "1");
 		Assert.Equal(int.Parse(row["MaxHp"]), map.mDragonController.mCurrHp);
 		Assert.NotNull(map.mDragonController.mHpBar);
-		map.mSceneMoveState = true;	// the scene's back button's value (no code sets it)
+		map.mSceneMoveState = true;	// no code sets it (the scene's clip end on arrival needs it false): the leaving branch
 		GameWorld.Tap("csDragonMapController", "Listener", "MoveMent");
 		Assert.True(GameWorld.StepUntil(() => EngineHost.ActiveScene == "SceneHouse"));
 	}

@@ -253,10 +253,7 @@ public class HouseTests
 		var main = House(w);
 		main.ButtonActionShowShop();
 		EngineHost.Step();
-		// The shop prefab's chest part (nothing in src asks for it by type).
-		var shop = main.mPopupController.mShopController;
-		var chest = shop.gameObject.AddComponent<csShopChestBaseController>();
-		chest.mShopController = shop;
+		var chest = main.mPopupController.mShopController.GetComponent<csShopChestBaseController>();	// the shop prefab's chest part
 		Cash.SetItemCount("CurrentGem", "39");
 		chest.ButtonActionGoldBoxBuy();
 		Assert.Equal(LO.UILabelString("Text_1_127"), Message());
@@ -280,10 +277,7 @@ public class HouseTests
 		main.ButtonActionHousePopup();
 		EngineHost.Step();
 		var pop = main.mPopupController.mHousePopupController;
-		var row = new GameObject("Row").AddComponent<csHeroHouseList>();	// the panel's first shelter row
-		row.mController = pop;
-		pop.mList.Add(row);
-		pop.RefreshList();
+		var row = pop.mList[0];
 		row.ButtonActionDispatch();
 		pop.Listener("SelectTime", new System.Collections.Generic.Dictionary<string, string> { ["RESULT"] = "3" });
 		Assert.Equal("4000", pop.mDisGoldLabel.text);	// Dispatch B_10
@@ -309,8 +303,7 @@ public class HouseTests
 		var main = House(w);
 		main.ButtonActionShowShop();
 		EngineHost.Step();
-		var inc = main.mPopupController.mIncentiveController;
-		inc.mShopController = main.mPopupController.mShopController;
+		var inc = main.mPopupController.mShopController.GetComponent<csIncentiveController>();
 		Cash.SetItemCount("CurrentGold", "0");
 		Cash.SetItemCount("YearSalary", "999999");
 		inc.ShowIncentivePopup();
@@ -364,9 +357,6 @@ public class HouseTests
 		main.ButtonActionShowItemDevelop();
 		EngineHost.Step();
 		var row = new GameObject("Row").AddComponent<csItemDevlopList>();	// the first row of the panel's list (Upgrade Item_01, Item_02)
-		foreach (var f in typeof(csItemDevlopList).GetFields())	// its two slots' parts
-			if (f.GetValue(row) is System.Collections.IList { Count: < 2 } l && f.FieldType.GetGenericArguments() is [var t] && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
-				while (l.Count < 2) l.Add(t == typeof(GameObject) ? new GameObject(f.Name) : new GameObject(f.Name).AddComponent(t));
 		row.mXmlKey = "GameItem";
 		row.mMainController = main;
 		row.mDevelopController = GameWorld.Find<csItemDevelopController>();
@@ -427,5 +417,90 @@ public class HouseTests
 		GameWorld.Tap("csHeroBuyController", "ShowHeroBuy");
 		Assert.Equal("N", S.GetString("CharacterBuyIndex_1"));
 		Assert.True(int.Parse(S.GetString("HeroBuyEndTime").Replace("Time_", "")) >= now + 1800);
+	}
+
+	static System.Collections.Generic.Dictionary<string, string> R(string _v) => new System.Collections.Generic.Dictionary<string, string> { ["RESULT"] = _v };
+
+	[Fact]
+	public void MonthlyGems_HundredOnceADayWhileTheMonthPackageLasts()
+	{
+		using var w = new GameWorld(_server: true);
+		var main = House(w);
+		GameWorld.Find<csInAppItemController>().Listener("salarywarrior_package_month");	// the package, bought or from the mail box
+		Cash.SetItemCount("CurrentGem", "0");
+		main.Listener("ButtonActionListener", R("OneDayReward"));	// the day's salary panel closed
+		Assert.Equal("100", Count("CurrentGem"));
+		Assert.Equal("Count_12", S.GetString("GemMonthCount"));
+		main.Listener("ButtonActionListener", R("OneDayReward"));
+		Assert.Equal("100", Count("CurrentGem"));
+		S.SetString("GetMonthGemState", "N");	// a later day, none left
+		S.SetString("GemMonthCount", "Count_0");
+		main.Listener("ButtonActionListener", R("OneDayReward"));
+		Assert.Equal("100", Count("CurrentGem"));
+		Assert.Equal("N", S.GetString("GemMonthState"));
+	}
+
+	[Fact]
+	public void Shop_FreeBoxAfterEightHours_MineUpgradeForGems_RespawnForHonor()
+	{
+		using var w = new GameWorld(_server: true);
+		var main = House(w);
+		int now = csTimerCheckedUtill.GetInstance().GetTime();
+		S.SetString("ShopFreeBoxStartTime", "Time_" + (now - 28700));
+		main.ButtonActionShowShop();
+		EngineHost.Step();
+		var shop = main.mPopupController.mShopController;
+		var chest = shop.GetComponent<csShopChestBaseController>();
+		chest.ButtonActionFreeBoxGet();
+		Assert.Equal(LO.UILabelString("Text_1_148"), Message());
+		S.SetString("ShopFreeBoxStartTime", "Time_" + (now - 28800));
+		chest.enabled = false;
+		chest.enabled = true;	// the chest tab shown again
+		chest.ButtonActionFreeBoxGet();
+		Assert.Contains(Program.Screen(), l => l.StartsWith("[open]") && l.Contains("ChestOpenPanel"));
+		Assert.Equal("Ready", S.GetString("ShopFreeBoxOpenState"));
+		var up = shop.GetComponent<csShopItemBaseController>();
+		Cash.SetItemCount("CurrentGem", "39");
+		up.Listener("ButtonActionListener", R("GoldMinePlus"));
+		Assert.Equal(LO.UILabelString("Text_1_127"), Message());
+		Cash.SetItemCount("CurrentGem", "40");
+		up.Listener("ButtonActionListener", R("GoldMinePlus"));
+		Assert.Equal("0", Count("CurrentGem"));
+		Assert.Equal("1", Count("GoldMineGoldPlusLevel"));
+		Cash.SetItemCount("CurrentHonor", "19");
+		up.Listener("ButtonActionListener", R("DieTimeAdd"));
+		Assert.Equal(LO.UILabelString("Text_1_128"), Message());
+		Cash.SetItemCount("CurrentHonor", "20");
+		up.Listener("ButtonActionListener", R("DieTimeAdd"));
+		Assert.Equal("0", Count("CurrentHonor"));
+		Assert.Equal("1", Count("DieTimeAddCount"));
+	}
+
+	[Fact]
+	public void ItemInfo_Lock_EnchantForTenStones_OutOfTheSafe()
+	{
+		using var w = new GameWorld(_server: true);
+		var main = House(w);
+		var info = csGameInfoController.GetInstance();
+		NewItem(main, "Item_Type_01");
+		GameWorld.Tap("csItemInfoController", "ButtonActionLock");
+		Assert.Equal(LO.UILabelString("Text_1_393"), Message());
+		Assert.Equal("Lock", info.GetRealItemInfo("Item", 0)["ItemLockState"]);
+		GameWorld.Tap("csItemInfoController", "ButtonActionStatusOpen");
+		Cash.SetItemCount("CurrentRainBow", "9");
+		GameWorld.Tap("csItemStatusOpen", "ButtonActionEnchance");
+		Assert.Equal(LO.UILabelString("Text_1_371"), Message());
+		Cash.SetItemCount("CurrentRainBow", "10");
+		GameWorld.Tap("csItemStatusOpen", "ButtonActionEnchance");
+		Yes();
+		Assert.Equal("0", Count("CurrentRainBow"));
+		Assert.Contains(info.GetItemInfo("Item", 0)["StatusType"], new[] { "Atk", "Cri", "Hp", "AtkSpeed", "SkillPer" });
+		info.AddItemInfo("HouseItem", new System.Collections.Generic.Dictionary<string, string> { ["Key"] = "Item_Type_01", ["Level"] = "1" });
+		main.ButtonActionHouseInventory();
+		EngineHost.Step();
+		GameWorld.Find<csHouseItemListController>().mItemList[0].ButtonActionShowInfoPopup();
+		EngineHost.AllObjects.Last(g => g.activeInHierarchy && g.name == "ItemInfo_Panel(Clone)").GetComponent<csItemInfoController>().ButtonActionToHouse();	// out of the safe
+		Assert.Equal("0", info.GetItemCount("HouseItem"));
+		Assert.Equal("2", info.GetItemCount("Item"));
 	}
 }

@@ -169,6 +169,7 @@ public class ServerStoreOptionsTests
 		main.ButtonActionShowShop();
 		csShopController shop = main.mPopupController.mShopController;
 		Assert.Equal("1.00", shop.mChargeController.mPriceLabel[3].text);
+		shop.TapPakage();
 		Assert.Equal("1.00", shop.mEventPopupController.mPriceLabel[0].text);
 		string gem = Count("CurrentGem");
 		Click(shop.mChargeController, "INAPP_5500");
@@ -347,10 +348,15 @@ public class ServerStoreOptionsTests
 		csDataReadWriteManager data = csDataReadWriteManager.GetInstance();
 		Assert.NotNull(main.mPopupController.mSlotBuyPopup);
 		Assert.False(data.IsInvoking("AutoSaveFile"));
-		main.mPopupController.Listener("Exit_No");
+		Input.SetKeyDown(KeyCode.Escape);	// back again: the dialog's no
+		EngineHost.RunSeconds(1);
+		Assert.False(EngineHost.Quitting);
 		Assert.True(data.IsInvoking("AutoSaveCloud"));
+		Assert.True(main.mPopupController.mSlotBuyPopup == null);	// no closed it
+		Input.SetKeyDown(KeyCode.Escape);
+		EngineHost.Step();
 		File.Delete(Path.Combine(w.Dir, "persistent", "user_data_solrofen.txt"));
-		main.mPopupController.Listener("Exit_Yes");
+		main.mPopupController.mSlotBuyPopup.mYesButton.ButtonAction();
 		Assert.True(File.Exists(Path.Combine(w.Dir, "persistent", "user_data_solrofen.txt")));
 		EngineHost.RunSeconds(1);
 		Assert.True(EngineHost.Quitting);
