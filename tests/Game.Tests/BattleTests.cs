@@ -142,7 +142,7 @@ public class BattleTests
 		using var w = new GameWorld(_server: true);
 		ToBattle(w);
 		csHeroBase hero = Deploy(0);
-		csEnemyBase enemy = All<csEnemyController>().First(e => !e.mIsBoss && e.mCurrHp > 0);
+		csEnemyBase enemy = All<csEnemyController>().First(e => !e.mIsBoss && !e.mIsMiddleBoss && !e.mIsOre && !e.mIsGold && !e.mDieState && e.mShieldObj == null && e.mCurrHp > 0);
 		enemy.mMaxHp = enemy.mCurrHp = 1000;
 		enemy.mDamageDown = 0.25f;
 		Assert.Equal(925, enemy.SubHp(100, null, true));	// physical: a quarter held back
