@@ -152,6 +152,7 @@ public class BattleTests
 		hero.mCri = 100;
 		hero.mAttack = 20;
 		enemy.mDamageDown = 0;
+		UnityEngine.Random.InitState(1);	// no 6% bonus roll (csHeroBase.AddDamage) on this hit
 		EngineHost.Call(hero, "HeroNormalAttack");
 		Assert.Equal(708, enemy.mCurrHp);	// 20 × 1.5
 	}

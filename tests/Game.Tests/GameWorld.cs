@@ -27,6 +27,7 @@ public sealed class GameWorld : IDisposable
 		Environment.SetEnvironmentVariable("GAME_SERVER", ServerUrl);
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Dir, "persistent"));
 		EngineHost.Reset();
+		UnityEngine.Random.InitState(0);	// the same rolls on every run
 		Program.RegisterScenes();
 	}
 
