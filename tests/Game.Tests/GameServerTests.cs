@@ -10,35 +10,13 @@ using Xunit;
 // The game server stand-in, started in-process on a free loopback port, checked through the game's own controllers.
 public class GameServerTests : IDisposable
 {
-	readonly string mDir = Path.Combine(Path.GetTempPath(), "gameserver-test-" + Guid.NewGuid().ToString("N"));
-	WebApplication mServer;
+	GameWorld mWorld;
 
-	void Boot(string _serverVersion = null)
-	{
-		var port = new TcpListener(IPAddress.Loopback, 0);
-		port.Start();
-		string url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
-		port.Stop();
-		mServer = GameServerApp.Start(url, Path.Combine(mDir, "gameserver-data.json"), _serverVersion);
-		Environment.SetEnvironmentVariable("GAME_SERVER", url);
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(mDir, "persistent"));
-		EngineHost.Reset();
-	}
+	void Boot(string _serverVersion = null) => mWorld = new GameWorld(true, _serverVersion);
 
-	public void Dispose()
-	{
-		EngineHost.Reset();
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
-		mServer?.StopAsync().GetAwaiter().GetResult();
-		if (Directory.Exists(mDir)) Directory.Delete(mDir, true);
-	}
+	public void Dispose() => mWorld?.Dispose();
 
-	static bool StepUntil(Func<bool> _done, int _frames = 600)
-	{
-		for (int i = 0; i < _frames && !_done(); i++) EngineHost.Step();
-		return _done();
-	}
+	static bool StepUntil(Func<bool> _done, int _frames = 600) => GameWorld.StepUntil(_done, _frames);
 
 	static csNickNameCreateController NickPopup(string _uid, string _nick)
 	{

@@ -6,20 +6,9 @@ using Xunit;
 
 public class ProjectClassesTests : IDisposable
 {
-	readonly string mDir = Path.Combine(Path.GetTempPath(), "proj-tests-" + Guid.NewGuid().ToString("N"));
+	readonly GameWorld mWorld = new GameWorld();
 
-	public ProjectClassesTests()
-	{
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", mDir);
-		EngineHost.Reset();
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Reset();
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
-		if (Directory.Exists(mDir)) Directory.Delete(mDir, true);
-	}
+	public void Dispose() => mWorld.Dispose();
 
 	[Fact]
 	public void UniqueKeySurvivesAReloadOfTheStore()

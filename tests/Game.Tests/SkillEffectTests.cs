@@ -7,20 +7,9 @@ using Xunit;
 
 public class SkillEffectTests : IDisposable
 {
-	readonly string mDir = Path.Combine(Path.GetTempPath(), "skill-tests-" + Guid.NewGuid().ToString("N"));
+	readonly GameWorld mWorld = new GameWorld();
 
-	public SkillEffectTests()
-	{
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", mDir);
-		EngineHost.Reset();
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Reset();
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
-		if (Directory.Exists(mDir)) Directory.Delete(mDir, true);
-	}
+	public void Dispose() => mWorld.Dispose();
 
 	static T Body<T>(string _name, float _x, float _size, string _tag = "Untagged") where T : Component
 	{
