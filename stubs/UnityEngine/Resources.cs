@@ -67,6 +67,7 @@ namespace UnityEngine
 				// e.g. a subclass the code asks for by its base, or a value set in the inspector; an engine component by its full
 				// name (UnityEngine.BoxCollider2D); "tag=<tag>": the root's tag
 				// "child/class": the part sits on a child of that name, hidden as the prefab left it until the code shows it.
+				// "+child/class": the same, on children the prefab left shown (e.g. a list's rows).
 				// A GameObject field's value (mDestroyObj=root) is the prefab's root.
 				// All parts are on before any is wired, as a prefab file loads whole.
 				EngineHost.BeginBatch();
@@ -92,10 +93,10 @@ namespace UnityEngine
 
 		static GameObject Part(GameObject go, string path)
 		{
-			foreach (string n in path.Split('/').SkipLast(1))
+			foreach (string n in path.TrimStart('+').Split('/').SkipLast(1))
 			{
 				Transform ch = go.transform.Find(n);
-				if (ch == null) { ch = new GameObject(n) { mActiveSelf = false, mPlaceholder = true }.transform; ch.SetParent(go.transform, false); }
+				if (ch == null) { ch = new GameObject(n) { mActiveSelf = path[0] == '+', mPlaceholder = true }.transform; ch.SetParent(go.transform, false); }
 				go = ch.gameObject;
 			}
 			return go;
