@@ -82,9 +82,15 @@ public class csFireBallController : MonoBehaviour
 	// Wanted mode: heroes or enemies by mWantedEnemy; otherwise enemies and walls, skipping ore.
 	private bool IsTarget( Collider2D other )
 	{
-		if(mWantedState)
+		return IsSkillTarget( other , mWantedState , mWantedEnemy );
+	}
+
+	// The targeting every skill effect's IsTarget uses.
+	public static bool IsSkillTarget( Collider2D other , bool _wanted , bool _wantedEnemy )
+	{
+		if(_wanted)
 		{
-			return other.tag == (mWantedEnemy ? "hero" : "enemy");
+			return other.tag == (_wantedEnemy ? "hero" : "enemy");
 		}
 		return (other.tag == "enemy" || other.tag == "Wall") && !other.gameObject.GetComponent<csEnemyBase>().mIsOre;
 	}

@@ -70,11 +70,7 @@ public class csMeteorController : MonoBehaviour
 	// Wanted mode: heroes or enemies by mWantedEnemy; otherwise enemies and walls, skipping ore.
 	private bool IsTarget( Collider2D other )
 	{
-		if(mWantedState)
-		{
-			return other.tag == (mWantedEnemy ? "hero" : "enemy");
-		}
-		return (other.tag == "enemy" || other.tag == "Wall") && !other.gameObject.GetComponent<csEnemyBase>().mIsOre;
+		return csFireBallController.IsSkillTarget( other , mWantedState , mWantedEnemy );
 	}
 
 	private void MeteorBoom()

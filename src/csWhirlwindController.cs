@@ -51,11 +51,7 @@ public class csWhirlwindController : MonoBehaviour
 	// Wanted mode: heroes or enemies by mWantedEnemy; otherwise enemies and walls, skipping ore.
 	private bool IsTarget( Collider2D other )
 	{
-		if(mWantedState)
-		{
-			return other.tag == (mWantedEnemy ? "hero" : "enemy");
-		}
-		return (other.tag == "enemy" || other.tag == "Wall") && !other.gameObject.GetComponent<csEnemyBase>().mIsOre;
+		return csFireBallController.IsSkillTarget( other , mWantedState , mWantedEnemy );
 	}
 
 	private void Whirlwind()
