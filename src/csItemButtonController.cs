@@ -88,8 +88,8 @@ public class csItemButtonController : MonoBehaviour
 			for(int i = _nextButtonIndex; i < _slotCount; i++)
 			{
 				mListButton[_nextButtonIndex].gameObject.SetActive(true);
-				mListButton[_nextButtonIndex].EmptySlot();
 				mListButton[_nextButtonIndex].mListIndex = _nextButtonIndex;
+				mListButton[_nextButtonIndex].EmptySlot();
 				_nextButtonIndex++;
 			}	
 		}

@@ -210,6 +210,7 @@ public class IntroStoryTutorialTests
 		csTutorialController tuto = GameWorld.Find<csTutorialController>();
 		csMainGameController main = GameWorld.Find<csMainGameController>();
 		Assert.Same(tuto, main.mTutorialListener);
+		Assert.Equal("(3/4)", GameWorld.Find<csItemButtonController>().mListButton[2].mCountLabel.text);    // an empty slot's own number
 
 		Read(tuto);    // 1: advice panel
 		tuto.ButtonActionAdviceSuccess();
@@ -221,10 +222,11 @@ public class IntroStoryTutorialTests
 		Clip("AttackAnimationEnd");
 		Read(tuto);    // 4
 		Clip("SkillAnimationEnd");    // the sword aura kills the enemy, which drops the tutorial chest
-		Assert.True(GameWorld.StepUntil(() => GameWorld.Find<csChestButtonSetting>() != null && !tuto.IsInvoking("ShowMent") && tuto.mMentLabel.text != ""));
-		GameWorld.Find<csChestButtonSetting>().ButtonActionBoxGet();
-		EngineHost.Step();
+		Assert.True(GameWorld.StepUntil(() => GameWorld.Find<csChestButtonSetting>() != null));
+		Read(tuto);    // 5: gems to open it
 		Assert.Equal("10", Cash("CurrentGem"));
+		GameWorld.Find<csChestButtonSetting>().ButtonActionBoxGet();
+		Read(tuto);    // 6: the arrow points at the item tab
 
 		GameWorld.Find<csBottomTapController>().ButtonActionTapItem();
 		GameWorld.Find<csItemButtonController>().mListButton[0].ButtonActionGemOpen();
@@ -234,7 +236,7 @@ public class IntroStoryTutorialTests
 		chest.Listener("BoxOpen");
 		chest.ButtonActionYes();
 		Assert.Equal(new[] { "20000", "500" }, new[] { "CurrentGold", "CurrentHonor" }.Select(Cash));
-		Read(tuto);    // 6
+		Read(tuto);    // 7: the arrow points at the hero tab
 
 		GameWorld.Find<csBottomTapController>().ButtonActionTapHero();
 		main.ShowHeroBuyPopup();
@@ -247,9 +249,8 @@ public class IntroStoryTutorialTests
 		buy.ButtonActionClose();
 		GameWorld.Find<csBottomTapController>().ButtonActionTapMap();
 		GameWorld.Find<csMapButtonController>().ButtonActionHouseMove();
-		Read(tuto);    // 7
-		tuto.ButtonActionEnter();
-		tuto.ButtonActionEnter();    // 8: the end
+		Assert.True(GameWorld.StepUntil(() => Program.Screen().Any(l => l.EndsWith(": 이제 스테이지를 깨며 군대를 키우세요!"))));
+		Read(tuto);    // 8: its Enter ends the tutorial
 		Assert.True(GameWorld.StepUntil(() => Save.GetString("TutorialSate") == "Y"));
 		Assert.StartsWith("Time_", Save.GetString("DoveStartServerTime"));
 		EngineHost.Step();
