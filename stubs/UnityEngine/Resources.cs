@@ -67,7 +67,7 @@ namespace UnityEngine
 				// e.g. a subclass the code asks for by its base, or a value set in the inspector; an engine component by its full
 				// name (UnityEngine.BoxCollider2D); "tag=<tag>": the root's tag
 				// "child/class": the part sits on a child of that name, hidden as the prefab left it until the code shows it.
-				// "+child/class": the same, on children the prefab left shown (e.g. a list's rows).
+				// "+child/class": the same, on children the prefab left shown (e.g. a list's rows). "child/": the child alone.
 				// A GameObject field's value (mDestroyObj=root) is the prefab's root.
 				// All parts are on before any is wired, as a prefab file loads whole.
 				EngineHost.BeginBatch();
@@ -76,6 +76,7 @@ namespace UnityEngine
 				if (File.Exists(basePath + ".prefab"))
 					foreach (string[] w in File.ReadAllLines(basePath + ".prefab").Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)).Where(w => w.Length > 0))
 						if (w[0].StartsWith("tag=")) go.tag = w[0].Substring(4);
+						else if (w[0].EndsWith('/')) Part(go, w[0]);
 						else foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
 							if (asm.GetType(w[0].Split('/')[^1]) is Type t)
 							{
