@@ -381,8 +381,7 @@ public class BattleTests
 		GameWorld.Tap("csMapButtonController", "Listener", "ButtonReady", "RESULT=0");
 		EngineHost.RunSeconds(1);
 		GameWorld.Tap("csEnemyCreateController", "ButtonActionHeavenEnterPopup");	// heaven is map 8, with its own story first
-		GameWorld.Tap("csDavilEnterPopup", "ButtonActionGemEnter");
-		GameWorld.Tap("csDavilEnterPopup", "Listener", "GemEnterYes");
+		GameWorld.Tap("csDavilEnterPopup", "ButtonActionEnter");	// free: its own cooldown, while the dome's runs
 		Assert.Equal("Number_8", Get("StorySceneNumber"));
 		Assert.Contains("\"floor\":26", File.ReadAllText(w.ServerDataFile).Replace(" ", "").ToLowerInvariant());	// the server stand-in keeps the best floor
 		Story();

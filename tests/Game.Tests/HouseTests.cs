@@ -75,6 +75,39 @@ public class HouseTests
 		Assert.Equal("N", S.GetString("CharacterBuyIndex_1"));
 	}
 
+	static bool Open(string _panel) => Program.Screen().Any(l => l.StartsWith("[open]") && l.EndsWith(_panel + "(Clone)"));
+
+	[Fact]
+	public void ConfirmDialog_YesBuysARosterSlotAndCloses_NoCloses()
+	{
+		using var w = new GameWorld(_server: true);
+		House(w);
+		Cash.SetItemCount("CurrentGold", "3500");
+		GameWorld.Tap("csHeroButtonController/mListButton_4", "ButtonActionSlotOpen");	// the 5th slot: 500 gold
+		GameWorld.Tap("MainController/mAnchor_Center/SlotExtendPanel(Clone)/mYesButton", "ButtonAction");
+		Assert.Equal("Count_5", S.GetString("OpenHeroButtonSlotCount"));
+		Assert.Equal("3000", Count("CurrentGold"));
+		Assert.False(Open("SlotExtendPanel"));
+		GameWorld.Tap("csHeroButtonController/mListButton_5", "ButtonActionSlotOpen");
+		GameWorld.Tap("MainController/mAnchor_Center/SlotExtendPanel(Clone)/mNoButton", "ButtonAction");
+		Assert.Equal("Count_5", S.GetString("OpenHeroButtonSlotCount"));
+		Assert.False(Open("SlotExtendPanel"));
+	}
+
+	[Fact]
+	public void HeroBook_ClosesByItsButton_OpensAgainOnAnotherHero()
+	{
+		using var w = new GameWorld(_server: true);
+		var main = House(w);
+		var heroes = csPlayerInfoManager.GetInstance();
+		main.ShowHeroInfo(1);
+		GameWorld.Tap("csHeroInfoBookController", "ButtonActionClose");
+		Assert.False(Open("HeroBookPanel"));
+		main.ShowHeroInfo(0);
+		Assert.True(Open("HeroBookPanel"));
+		Assert.Equal("[756154FF]" + heroes.GetXmlData("Hero", heroes.GetHeroInfo(0, "Key"), "Name_kr"), GameWorld.Find<csHeroInfoBookController>().mHeroNameLabel.text);
+	}
+
 	[Fact]
 	public void HeroBook_StrengthenLockSell()
 	{
