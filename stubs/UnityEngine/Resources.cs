@@ -65,7 +65,7 @@ namespace UnityEngine
 				var go = new GameObject(Path.GetFileName(path)) { mTemplate = true, mPlaceholder = true };
 				// <path>.prefab names the project components the prefab carries, one a line ("class [field=value ...]"),
 				// e.g. a subclass the code asks for by its base, or a value set in the inspector; an engine component by its full
-				// name (UnityEngine.BoxCollider2D); "tag=<tag>": the root's tag
+				// name (UnityEngine.BoxCollider2D, with its properties: size=0.1,0.1); "tag=<tag>": the root's tag
 				// "child/class": the part sits on a child of that name, hidden as the prefab left it until the code shows it.
 				// "+child/class": the same, on children the prefab left shown (e.g. a list's rows).
 				// A GameObject field's value (mDestroyObj=root) is the prefab's root.
@@ -81,7 +81,8 @@ namespace UnityEngine
 							{
 								Component c = Part(go, w[0]).AddComponent(t);
 								foreach (string[] kv in w.Skip(1).Select(x => x.Split('=', 2)))
-									t.GetField(kv[0]).SetValue(c, t.GetField(kv[0]).FieldType == typeof(GameObject) ? go : Convert.ChangeType(kv[1], t.GetField(kv[0]).FieldType, System.Globalization.CultureInfo.InvariantCulture));
+									if (t.GetField(kv[0]) is System.Reflection.FieldInfo f) f.SetValue(c, f.FieldType == typeof(GameObject) ? go : Value(kv[1], f.FieldType));
+									else t.GetProperty(kv[0]).SetValue(c, Value(kv[1], t.GetProperty(kv[0]).PropertyType));
 								break;
 							}
 				}
@@ -89,6 +90,15 @@ namespace UnityEngine
 				return go;
 			}
 			return null;
+		}
+
+		// An inspector value: a Vector2 as "x,y" (BoxCollider2D size=0.1,0.1), else the field's type.
+		static object Value(string s, Type t)
+		{
+			var inv = System.Globalization.CultureInfo.InvariantCulture;
+			if (t != typeof(Vector2)) return Convert.ChangeType(s, t, inv);
+			string[] xy = s.Split(',');
+			return new Vector2(float.Parse(xy[0], inv), float.Parse(xy[1], inv));
 		}
 
 		static GameObject Part(GameObject go, string path)

@@ -9,7 +9,7 @@ using Xunit;
 public class BattleTests
 {
 	// Boot → intro → story (its clip events) → battle → the tutorial's lines to its end.
-	static void ToBattle(GameWorld _w)
+	internal static void ToBattle(GameWorld _w)
 	{
 		_w.Boot();
 		EngineHost.RunSeconds(3);
@@ -40,11 +40,11 @@ public class BattleTests
 		GameWorld.Tap("StorySceneController", "Listener", "MoveMap");
 	}
 
-	static IEnumerable<T> All<T>() where T : Component =>
+	internal static IEnumerable<T> All<T>() where T : Component =>
 		EngineHost.AllObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>());
 
 	// The heroes' attack clip events: each swing's hit (AttackTiming) and its end (AttackEnd), every half second.
-	static void Clips(int _swings)
+	internal static void Clips(int _swings)
 	{
 		for (int i = 0; i < _swings; i++)
 		{
@@ -73,7 +73,7 @@ public class BattleTests
 	static string Get(string _key) => csPlayerSecure.GetInstance().GetString(_key);
 	static string Count(string _key) => csCashItemInfoManager.GetInstance().GetItemCount(_key);
 
-	static csHeroBase Deploy(int _slot)
+	internal static csHeroBase Deploy(int _slot)
 	{
 		csHeroButtonDragDrop button = GameWorld.Find<csHeroButtonController>().mListButton[_slot];
 		EngineHost.Call(button, "ButtonActionBattle");

@@ -14,10 +14,10 @@ public class ServerStoreOptionsTests
 	static string Plus(string _count, int _add) => (int.Parse(_count) + _add).ToString();
 
 	// Frames, with real time between them for the server's answers.
-	static bool Wait(Func<bool> _done) { for (int i = 0; i < 3000 && !_done(); i++) { EngineHost.Step(); System.Threading.Thread.Sleep(1); } return _done(); }
+	internal static bool Wait(Func<bool> _done) { for (int i = 0; i < 3000 && !_done(); i++) { EngineHost.Step(); System.Threading.Thread.Sleep(1); } return _done(); }
 
 	// Sets one part of the server's data file (the parts added by hand: mails, coupons, target mails, ranks...).
-	static void Data(GameWorld _w, string _key, string _json)
+	internal static void Data(GameWorld _w, string _key, string _json)
 	{
 		for (int i = 0; ; i++)	// the server may be writing it
 			try

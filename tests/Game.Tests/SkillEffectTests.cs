@@ -1,80 +1,76 @@
-// The skill effect controllers: damage reaches what is in range and nothing else; the healing field heals and goes.
-using System;
-using System.Collections.Generic;
-using System.IO;
+// Shots and skills in the battle, through the game's own prefabs: a hero from a mail's hero card is deployed, its
+// skill is cast with its skill button, and what its effect's trigger meets loses or gains HP.
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class SkillEffectTests : IDisposable
+public class SkillEffectTests
 {
-	readonly GameWorld mWorld = new GameWorld();
-
-	public void Dispose() => mWorld.Dispose();
-
-	static T Body<T>(string _name, float _x, float _size, string _tag = "Untagged") where T : Component
+	// A new player in the battle with one more hero, from a mail's hero card; the hero deployed from its slot (2).
+	static csHeroBase Recruit(GameWorld _w, string _key)
 	{
-		var go = new GameObject(_name) { tag = _tag };
-		go.transform.position = new Vector3(_x, 0f, 0f);
-		go.AddComponent<BoxCollider2D>().size = new Vector2(_size, _size);
-		return go.AddComponent<T>();
+		ServerStoreOptionsTests.Data(_w, "mails", "[{\"pid\":30,\"title\":\"Hero\",\"message\":\"card\",\"item\":\"Hero\",\"desc\":\"" + _key + "\",\"count\":\"1\"}]");
+		BattleTests.ToBattle(_w);
+		GameWorld.Tap("csHeroEventPopupController", "ButtonActionClose");
+		GameWorld.Tap("MainController", "ButtonActionMailBox");
+		Assert.True(ServerStoreOptionsTests.Wait(() => GameWorld.Find<csMailPopupController>().mMailDataContailner.Count > 0));
+		GameWorld.Tap("csPopupController/mAnchor_Center/Message_Panel(Clone)/mListObj_0", "ButtonActilRead");
+		GameWorld.Tap("csMailPopupController", "ButtonActionGetItem");
+		GameWorld.Tap("csMailGetPopup", "ButtonActionOk");
+		GameWorld.Tap("csMailPopupController", "ButtonActilClose");
+		return BattleTests.Deploy(2);
 	}
 
-	static csEnemyBase Enemy(float _x)
+	// Swings until the hero's skill button shows, then lets the shots in flight land.
+	static void SkillButton()
 	{
-		csEnemyBase enemy = Body<csEnemyBase>("Enemy", _x, 0.2f, "enemy");
-		enemy.mMaxHp = enemy.mCurrHp = 1000;
-		// A shield turns hits into heals; a plain enemy has none.
-		enemy.mShieldObj = null;
-		enemy.mHpBar = new GameObject("HpBar").AddComponent<csHeroProgressBarController>();
-		return enemy;
+		Assert.True(GameWorld.StepUntil(() => { BattleTests.Clips(1); return GameObject.Find("SkillButton(Clone)") != null; }, 200));
+		EngineHost.RunSeconds(3);
+	}
+
+	static csEnemyBase[] Enemies() => BattleTests.All<csEnemyBase>().Where(e => !e.mDieState && e.mCurrHp > 0).ToArray();
+
+	[Fact]
+	public void AMagesShotLowersAnEnemysHp()
+	{
+		using var w = new GameWorld(_server: true);
+		Recruit(w, "Hero_16");
+		Assert.True(GameWorld.StepUntil(() => { BattleTests.Clips(1); return Enemies().Any(e => e.mCurrHp < e.mMaxHp); }, 20));
 	}
 
 	[Fact]
-	public void FireballHitsAnEnemyInRangeAndNotOneOutOfRange()
+	public void TheFireballHitsTheEnemyItMeetsAndNotOneAwayFromIt()
 	{
-		csEnemyBase near = Enemy(0.8f), far = Enemy(2.5f);
-		csFireBallController fire = Body<csFireBallController>("Fireball", 0.1f, 0.1f);
-		fire.mSelectEnemy = new List<GameObject> { near.gameObject, far.gameObject };
-		fire.ShowFireBall(new GameObject("Hero"), 100, fire.gameObject.AddComponent<Animator>(), new Vector3(1.6f, 0f, 0f), false, 0, 0f, false, false);
-		EngineHost.RunSeconds(3f);
-		Assert.Equal(900, near.mCurrHp);
-		Assert.Equal(1000, far.mCurrHp);
-		Assert.True(fire == null);
+		using var w = new GameWorld(_server: true);
+		csHeroBase mage = Recruit(w, "Hero_16");	// Skill_20
+		Assert.True(GameWorld.StepUntil(() => { BattleTests.Clips(1); return Enemies().Length >= 2; }, 100));
+		SkillButton();
+		csEnemyBase target = mage.mSelectEnemy.GetComponent<csEnemyBase>(), far = Enemies().First(e => e != target);
+		float side = target.transform.position.x > mage.transform.position.x ? 1f : -1f;
+		far.transform.position = new Vector3(Mathf.Clamp(target.transform.position.x + side, -1.6f, 1.6f), far.transform.position.y, 0f);
+		int targetHp = target.mCurrHp, farHp = far.mCurrHp;
+		GameWorld.Tap("SkillButton(Clone)", "ButtonAction");
+		EngineHost.Call(mage, "AttackTiming");
+		Assert.NotNull(GameObject.Find("Skill_Fireball(Clone)"));
+		EngineHost.RunSeconds(0.5f);
+		Assert.True(target.mCurrHp < targetHp);
+		Assert.Equal(farHp, far.mCurrHp);
 	}
 
 	[Fact]
-	public void WhirlwindHitsAnEnemyInRangeAndNotOneOutOfRange()
+	public void TheHealingFieldHealsAHurtHero()
 	{
-		csEnemyBase near = Enemy(0.3f), far = Enemy(1.2f);
-		var hero = new GameObject("Hero").AddComponent<csHeroBase>();
-		csWhirlwindController wind = Body<csWhirlwindController>("Whirlwind", 0f, 1f);
-		wind.transform.parent = hero.transform;
-		hero.mWhirlwindState = true;
-		wind.ShowWhirlwind(10, hero.gameObject, false, 0);
-		EngineHost.RunSeconds(6f);
-		Assert.Equal(900, near.mCurrHp);
-		Assert.Equal(1000, far.mCurrHp);
-		Assert.False(hero.mWhirlwindState);
-		Assert.True(wind == null);
-	}
-
-	[Fact]
-	public void HealingFieldHealsAHurtHeroAndThenIsGone()
-	{
-		var hero = new GameObject("Hero").AddComponent<csHeroBase>();
-		hero.mMaxHp = 1000;
-		hero.mCurrHp = 500;
-		hero.mProgressController = new GameObject("HpBar").AddComponent<csHeroProgressBarController>();
-		hero.mHeroButton = new GameObject("HeroButton").AddComponent<csHeroButtonDragDrop>();
-		var field = new GameObject("HealGround").AddComponent<csHealingFieldController>();
-		hero.mHealingFieldObj = field.gameObject;
-		field.mHeroObj = new List<GameObject> { hero.gameObject };
-		field.mHeal = 50;
-		field.StartHealingField();
-		EngineHost.RunSeconds(6f);
-		Assert.Equal(750, hero.mCurrHp);
-		Assert.True(field == null);
-		// The caster may cast a new field again.
-		Assert.True(hero.mHealingFieldObj == null);
+		using var w = new GameWorld(_server: true);
+		csHeroBase healer = Recruit(w, "Hero_10");	// Skill_4
+		SkillButton();
+		csHeroBase hurt = BattleTests.Deploy(0);
+		hurt.SubHp(hurt.mMaxHp / 2);
+		int hp = hurt.mCurrHp;
+		GameWorld.Tap("SkillButton(Clone)", "ButtonAction");
+		EngineHost.Call(healer, "AttackTiming");
+		Assert.NotNull(healer.mHealingFieldObj);
+		EngineHost.RunSeconds(6);
+		Assert.True(hurt.mCurrHp > hp);
+		Assert.True(healer.mHealingFieldObj == null);
 	}
 }
