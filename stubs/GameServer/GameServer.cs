@@ -27,6 +27,10 @@ public static class GameServerApp
 		Build(args).Run();
 	}
 
+	// Test hook: while true, purchase verification registers the orders it is sent; else it refuses every order.
+	// Only a test's own code sets it (no setting or data file does).
+	public static bool TestVerifies;
+
 	// For tests: starts the server in-process (url e.g. http://127.0.0.1:5099); stop it with StopAsync/DisposeAsync.
 	public static WebApplication Start(string url, string dataFile, string gameVersion = null)
 	{
@@ -246,10 +250,10 @@ class Server
 		return null;
 	}
 
-	// 0: registered now; 1: order, product or token missing; 2: order already registered.
+	// 0: registered now; 1: refused (outside a test that allows it) or order, product or token missing; 2: order already registered.
 	static string Verify(Data d, string _order, string _product, string _token, string _user)
 	{
-		if (_order == "" || _product == "" || _token == "") return "1";
+		if (!GameServerApp.TestVerifies || _order == "" || _product == "" || _token == "") return "1";
 		if (d.Orders.ContainsKey(_order)) return "2";
 		d.Orders[_order] = new Order { ProductId = _product, User = _user };
 		return "0";

@@ -69,6 +69,7 @@ public sealed class GameWorld : IDisposable
 		EngineHost.Reset();
 		Environment.SetEnvironmentVariable("GAME_SERVER", null);
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
+		GameServerApp.TestVerifies = false;
 		Server?.StopAsync().GetAwaiter().GetResult();
 		try { Directory.Delete(Dir, true); } catch (IOException) { }
 	}

@@ -179,7 +179,8 @@ public class ServerStoreOptionsTests
 		Assert.NotEqual("Y", S.GetString("GemMonthState"));
 		Assert.DoesNotContain("salarywarrior", File.ReadAllText(w.ServerDataFile));
 
-		AndroidInAppPurchaseManager.TestAnswerPaid("salarywarrior_inapp_5500");
+		AndroidInAppPurchaseManager.TestAnswerPaid("salarywarrior_inapp_5500");	// paid, and verified (GameWorld.Dispose resets it)
+		GameServerApp.TestVerifies = true;
 		Click(shop.mChargeController, "INAPP_5500");
 		Assert.True(Wait(() => Count("CurrentGem") == Plus(gem, 50)));
 		Assert.Equal("1", Count("InAppCount"));
@@ -191,20 +192,15 @@ public class ServerStoreOptionsTests
 	}
 
 	[Fact]
-	public void Purchase_RefusedByVerification_GrantsNothing_KeepsTheOrder()
+	public void Purchase_MadeUpOrder_RefusedByVerification_GrantsNothing()
 	{
 		using var w = new GameWorld(_server: true);
 		House(w);
 		string gem = Count("CurrentGem");
-		var order = new Dictionary<string, string> { { "packageName", "local.app" }, { "productId", "salarywarrior_inapp_5500" }, { "orderId", "O-1" } };
-		csSolrofenInAppManager.GetInstance().CheckInappVerify(order);	// no token: error 1
-		Assert.True(Wait(() => PlayerPrefs.GetString("InAppItemKey") == "O-1"));
-		order["purchaseToken"] = "T";
-		csSolrofenInAppManager.GetInstance().CheckInappVerify(order);
-		Assert.True(Wait(() => Count("CurrentGem") == Plus(gem, 50)));
-		csSolrofenInAppManager.GetInstance().CheckInappVerify(order);	// the same order again: error 2
-		Assert.True(Wait(() => PlayerPrefs.GetString("InAppItemKey") == "O-1,O-1"));
-		Assert.Equal(Plus(gem, 50), Count("CurrentGem"));
+		Assert.True(GameWorld.Tap("csSolrofenInAppManager", "CheckInappVerify", "packageName=local.app,productId=salarywarrior_inapp_5500,orderId=O-1,purchaseToken=T"));
+		Assert.True(Wait(() => PlayerPrefs.GetString("InAppItemKey") == "O-1"));	// the refused branch keeps the order
+		Assert.Equal(gem, Count("CurrentGem"));
+		Assert.DoesNotContain("O-1", File.ReadAllText(w.ServerDataFile));
 	}
 
 	[Fact]
