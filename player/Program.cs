@@ -1,5 +1,5 @@
 // The player: registers the scene table (notes/jobs.md §1), boots the first scene and runs typed commands:
-// tap <object-or-class> <method> [args] | wait <seconds> | screen | back | quit
+// tap <object-or-class>[#n] <method> [args] | touch <object-or-class>[#n] | wait <seconds> | screen | back | quit
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,14 +20,22 @@ public static class Program
 			switch (w[0])
 			{
 				case "tap" when w.Length >= 3: Tap(w[1], w[2], w.Skip(3).ToArray()); EngineHost.Step(); break;
+				case "touch" when w.Length == 2: Touch(w[1]); EngineHost.Step(); break;
 				case "wait" when w.Length == 2 && float.TryParse(w[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float s): EngineHost.RunSeconds(s); break;
 				case "screen": foreach (string l in Screen()) Console.WriteLine(l); break;
 				case "back": Input.SetKeyDown(KeyCode.Escape); EngineHost.Step(); break;
 				case "quit": EngineHost.Quitting = true; break;
-				default: Console.WriteLine("? commands: tap <object-or-class> <method> [args] | wait <seconds> | screen | back | quit"); break;
+				default: Console.WriteLine("? commands: tap <object-or-class>[#n] <method> [args] | touch <object-or-class>[#n] | wait <seconds> | screen | back | quit"); break;
 			}
 			if (scene != EngineHost.ActiveScene) Console.WriteLine("[scene " + (scene = EngineHost.ActiveScene) + "]");
 		}
+		Quit();
+	}
+
+	// The app leaves the screen (the game saves on the pause), then ends.
+	public static void Quit()
+	{
+		EngineHost.Broadcast("OnApplicationPause", true);
 		EngineHost.Broadcast("OnApplicationQuit");
 		PlayerPrefs.Save();
 	}
@@ -67,9 +75,7 @@ public static class Program
 	// The button's click: a method on the named active object (or on a live component of that class).
 	public static bool Tap(string target, string method, params string[] args)
 	{
-		GameObject go = GameObject.Find(target);
-		var candidates = go != null ? go.GetComponents<Component>()
-			: EngineHost.AllObjects.OrderBy(g => g.activeInHierarchy ? 0 : 1).SelectMany(g => g.GetComponents<Component>()).Where(c => c.GetType().Name == target).ToArray();
+		var candidates = Targets(target);
 		if (candidates.Length == 0) { Console.WriteLine("no object or component '" + target + "'"); return false; }
 		try
 		{
@@ -80,16 +86,43 @@ public static class Program
 		return false;
 	}
 
-	// What the screen shows: each active label's text, and the open popups and panels.
+	// A finger's tap where the camera shows the object: a touch begins there and ends there a frame later.
+	public static bool Touch(string target)
+	{
+		Component c = Targets(target).FirstOrDefault();
+		if (c == null) { Console.WriteLine("no object or component '" + target + "'"); return false; }
+		Vector3 at = Camera.main.WorldToScreenPoint(c.transform.position);
+		Input.SetTouch(TouchPhase.Began, at);
+		EngineHost.Step();
+		Input.SetTouch(TouchPhase.Ended, at);
+		return true;
+	}
+
+	// The components of the named active object (name or path), else the live components of that class;
+	// "name#n": the n-th of several active objects of that name or path (as screen numbers them), or of that class.
+	static Component[] Targets(string target)
+	{
+		int h = target.LastIndexOf('#'), n;
+		if (h > 0 && int.TryParse(target.Substring(h + 1), out n)) target = target.Remove(h); else n = 1;
+		GameObject go = EngineHost.AllObjects.Where(g => g.activeInHierarchy && ("/" + Path(g.transform)).EndsWith("/" + target)).ElementAtOrDefault(n - 1);
+		return go != null ? go.GetComponents<Component>()
+			: EngineHost.AllObjects.OrderBy(g => g.activeInHierarchy ? 0 : 1).SelectMany(g => g.GetComponents<Component>()).Where(c => c.GetType().Name == target).Skip(n - 1).ToArray();
+	}
+
+	// What the screen shows: each active label's text, and the open popups and panels; "path#n": the n-th of the
+	// active objects that share that path (as tap and touch name it).
 	public static List<string> Screen()
 	{
 		var lines = new List<string>();
-		foreach (GameObject go in EngineHost.AllObjects.Where(g => g.activeInHierarchy))
+		var active = EngineHost.AllObjects.Where(g => g.activeInHierarchy).ToList();
+		var number = active.GroupBy(g => Path(g.transform)).Where(s => s.Count() > 1).SelectMany(s => s.Select((g, i) => (g, i))).ToDictionary(e => e.g, e => "#" + (e.i + 1));
+		foreach (GameObject go in active)
 		{
+			string at = Path(go.transform) + number.GetValueOrDefault(go, "");
 			foreach (UILabel l in go.GetComponents<UILabel>())
-				if (l.enabled && !string.IsNullOrEmpty(l.text)) lines.Add(Path(go.transform) + ": " + l.text);
+				if (l.enabled && !string.IsNullOrEmpty(l.text)) lines.Add(at + ": " + l.text);
 			string n = go.name.Replace("(Clone)", "");
-			if (go.name.Contains("(Clone)") && (n.Contains("Popup") || n.EndsWith("Panel"))) lines.Add("[open] " + Path(go.transform));
+			if (go.name.Contains("(Clone)") && (n.Contains("Popup") || n.EndsWith("Panel"))) lines.Add("[open] " + at);
 		}
 		return lines;
 	}

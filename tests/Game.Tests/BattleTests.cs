@@ -57,13 +57,10 @@ public class BattleTests
 		}
 	}
 
-	// A finger's tap on the dove, where the UI camera shows it: the dove's own raycast finds its collider.
-	static void Touch(csDoveController _dove)
+	// The player's touch of the dove (one is flying): where the camera shows it, so the dove's own raycast finds its collider.
+	static void Touch()
 	{
-		Vector3 at = _dove.mUiCam.WorldToScreenPoint(_dove.transform.position);
-		Input.SetTouch(TouchPhase.Began, at);
-		EngineHost.Step();
-		Input.SetTouch(TouchPhase.Ended, at);
+		Assert.True(Program.Touch("csDoveController"));
 		EngineHost.Step();
 		EngineHost.Step();	// the popup's Start
 	}
@@ -187,11 +184,11 @@ public class BattleTests
 		ToBattle(w);
 		GameWorld.Tap("csHeroEventPopupController", "ButtonActionClose");	// the event popup that the tutorial's end opens
 		Assert.True(GameWorld.StepUntil(() => Dove("Black") != null));	// the black dove comes first: its deal is left
-		Touch(Dove("Black"));
+		Touch();
 		GameWorld.Tap("csDealController", "ButtonActionExit");
 		Assert.True(GameWorld.StepUntil(() => Dove("White") != null, 60 * 400));
 		string charges = Count("QuestCount");
-		Touch(Dove("White"));
+		Touch();
 		GameWorld.Tap("csQuestScrollController", "ButtonActionOk");
 		Assert.Equal(int.Parse(charges) - 1, int.Parse(Count("QuestCount")));
 		Assert.Single(csPlayerInfoManager.GetInstance().GetQuestInfo());
@@ -237,7 +234,7 @@ public class BattleTests
 		csDoveController dove = Dove("Black");
 		long salary = long.Parse(Count("YearSalary"));
 		string deals = Get("DealCount");
-		Touch(dove);
+		Touch();
 		Assert.True(dove == null);	// the touched dove flies off
 		GameWorld.Tap("csDealController", "ButtonActionGemDeal");
 		GameWorld.Tap("csDealController", "Listener", "GemDealYes");

@@ -297,6 +297,22 @@ public class HouseTests
 	}
 
 	[Fact]
+	public void Mansion_HeroMovedInThenQuitAtOnce_IsStillThereAfterARestart()
+	{
+		using var w = new GameWorld(_server: true);
+		House(w).ShowHeroInfo(1);
+		EngineHost.Step();
+		GameWorld.Tap("csHeroInfoBookController", "ButtonActionHeroToHousePopup");
+		Program.Quit();	// before the 3-second save
+		EngineHost.Reset();
+		Program.RegisterScenes();
+		w.Boot();
+		Assert.True(Start("SceneHouse"));
+		Assert.Equal(1, csPlayerInfoManager.GetInstance().GetHousePopupCount());
+		Assert.Equal(1, csPlayerInfoManager.GetInstance().GetHeroCount());
+	}
+
+	[Fact]
 	public void Incentive_PaysEachMilestoneOnceItsSalaryIsReached()
 	{
 		using var w = new GameWorld(_server: true);
