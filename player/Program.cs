@@ -59,6 +59,9 @@ public static class Program
 			Root("MainController", typeof(csMainGameController)).GetComponent<csMainGameController>().mIsDragon = true;
 			Helpers(typeof(csDragonMapController), typeof(csEnemyDragonController));
 		});
+		// Controllers of a scene or mode: where the table places none, a field of their class stays empty (wanted mode: no scene).
+		EngineHost.SceneControllers.UnionWith(new[] { typeof(csEnemyCreateController), typeof(csWantedController), typeof(csDragonMapController),
+			typeof(csEnemyDragonController), typeof(csHouseController), typeof(csMapButtonController) });
 	}
 
 	static GameObject Root(string name, Type component) => EngineHost.CreateObject(name, component);

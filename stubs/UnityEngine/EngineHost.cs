@@ -39,6 +39,9 @@ namespace UnityEngine
 		/// <summary>A scene: its build action creates the scene's root objects. Index = order of registration.</summary>
 		public static void RegisterScene(string name, Action build) { sScenes.RemoveAll(s => s.Item1 == name); sScenes.Add((name, build)); }
 
+		/// <summary>Controllers of a scene or mode: only a scene that places one holds it (no placeholder is made).</summary>
+		public static readonly HashSet<Type> SceneControllers = new HashSet<Type>();
+
 		/// <summary>A root object of the scene being built, with its components; a placeholder like the scene's own objects.</summary>
 		public static GameObject CreateObject(string name, params Type[] components)
 		{

@@ -270,13 +270,13 @@ namespace UnityEngine
 		static Component PrefabPart(GameObject owner, Type t) => owner.transform.root.gameObject.mTemplate
 			? owner.transform.root.gameObject.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType) : null;
 
-		// The scene's single instance of a project class: a live one, else one made now.
+		// The scene's single instance of a project class: a live one, else one made now (none of a scene's own controller).
 		internal static Component SceneInstance(Type t)
 		{
 			foreach (GameObject go in EngineHost.Live())
 				foreach (Component c in go.mComponents)
 					if (t.IsInstanceOfType(c)) return c;
-			if (t.IsAbstract) return null;
+			if (t.IsAbstract || EngineHost.SceneControllers.Contains(t)) return null;
 			var obj = new GameObject(t.Name) { mPlaceholder = true };
 			return obj.AddComponent(t);
 		}

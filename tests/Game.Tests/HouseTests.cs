@@ -193,6 +193,16 @@ public class HouseTests
 		Assert.Equal("1500000", Count("CurrentGold"));
 	}
 
+	// The house builds no stage and no wanted hero: their controllers are not in its scene (issue 14).
+	[Fact]
+	public void House_HoldsNoStageNorWantedController()
+	{
+		using var w = new GameWorld(_server: true);
+		House(w);
+		Assert.Null(GameWorld.Find<csEnemyCreateController>());
+		Assert.Null(GameWorld.Find<csWantedController>());
+	}
+
 	[Fact]
 	public void Village_MoreHousesForGems()
 	{
