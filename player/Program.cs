@@ -64,8 +64,15 @@ public static class Program
 		});
 		EngineHost.RegisterScene("SceneDragon", () =>
 		{
-			Root("MainController", typeof(csMainGameController)).GetComponent<csMainGameController>().mIsDragon = true;
-			Helpers(typeof(csDragonMapController), typeof(csEnemyDragonController));
+			var main = Root("MainController", typeof(csMainGameController)).GetComponent<csMainGameController>();
+			main.mIsDragon = true;
+			Helpers(typeof(csDragonMapController));
+			// The dragon as the scene held it: hit by the heroes' attacks and shots, its death reported to the map.
+			var dragon = EngineHost.CreateObject("csEnemyDragonController", typeof(csEnemyDragonController), typeof(BoxCollider2D)).GetComponent<csEnemyDragonController>();
+			dragon.tag = "enemy";
+			dragon.transform.position = new Vector3(1.5f, 0f, 0f);	// to the right of where heroes are sent in (x 0)
+			dragon.mIsDragon = true;
+			dragon.mMainController = main;
 		});
 		// Controllers of a scene or mode: where the table places none, a field of their class stays empty (wanted mode: no scene).
 		EngineHost.SceneControllers.UnionWith(new[] { typeof(csEnemyCreateController), typeof(csWantedController), typeof(csDragonMapController),

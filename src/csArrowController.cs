@@ -184,7 +184,7 @@ public class csArrowController : MonoBehaviour
 
                         crossAttackEffect.transform.position = this.transform.position;
 
-                        mHeroController.mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Cri");
+                        if (mHeroController.mMainController.mEnemyCreateController != null) mHeroController.mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Cri");
                     }
 
                     // Rolled once per hit and shared by the main target and every splash target.
@@ -221,7 +221,7 @@ public class csArrowController : MonoBehaviour
                         // struck one included, takes the full damage.
                         if(mHeroController.mMagicSplashDamage == true)
                         {
-                            List<GameObject> enemyList = mHeroController.mMainController.mEnemyCreateController.mEnemyContainer;
+                            List<GameObject> enemyList = mHeroController.mMainController.mEnemyCreateController != null ? mHeroController.mMainController.mEnemyCreateController.mEnemyContainer : new List<GameObject> { other.gameObject };
 
                             for(int i = 0; i < enemyList.Count; i++)
                             {

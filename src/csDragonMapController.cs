@@ -116,5 +116,10 @@ public class csDragonMapController : csEventReceiver
         Dictionary<string, string> info = csPlayerInfoManager.GetInstance().GetXmlData("Dragon", "1");
         int boxPer = int.Parse(info["BoxPer"]);
 
+        // The fight is over: back to the house through the scene move ("MoveMent").
+        mDragonController.mIsPlay = false;
+        mSceneMoveState = true;
+        mSceneMoveAnim.gameObject.SetActive(true);
+        mSceneMoveAnim.SetTrigger("On");
     }
 }

@@ -171,6 +171,7 @@ public class csEnemyBase : MonoBehaviour {
 			mDieState = true;
 			mMainController.EnemyDie(this.gameObject);
 		} else if (mIsDragon) {
+			mDieState = true;
 			mDragonMapController.DragonDie();
 		}
 	}

@@ -18,8 +18,9 @@ public class csEnemyDragonController : csEnemyBase
 
 	private string mIsState = "Default";
 
-	void Start ()
+	public override void Start ()
 	{
+		base.Start();
 	}
 	
 	void Update ()
@@ -153,7 +154,7 @@ public class csEnemyDragonController : csEnemyBase
 				if( mDistance >= 1.2f )
 				{
 					csHeroBase mBase = mList[i].GetComponent<csHeroBase>();
-					mBase.SubHp( mAttack , false , null , false , false , 0.2f , false , 0 , 0.0f );
+					mBase.SubHp( mAtk_1 , false , null , false , false , 0.2f , false , 0 , 0.0f );
 				}
 			}
 
@@ -182,7 +183,7 @@ public class csEnemyDragonController : csEnemyBase
 			if( mDistance <= 1.2f )
 			{
 				csHeroBase mBase = mList[i].GetComponent<csHeroBase>();
-				mBase.SubHp( mAttack , false , null , false , false , 0.2f , false , 0 , 0.0f );
+				mBase.SubHp( mAtk_2 , false , null , false , false , 0.2f , false , 0 , 0.0f );
 			}
 		}
 
@@ -193,7 +194,7 @@ public class csEnemyDragonController : csEnemyBase
 	{
 		GameObject mEffect = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("skill/Boss_Skill_Act2",string.Empty );
 		mEffect.transform.position = Vector3.zero;
-		mEffect.GetComponent<csBossSkillController>().ShowBossSkill( mAttack * 6 , "2" , mController.mHeroList , null );
+		mEffect.GetComponent<csBossSkillController>().ShowBossSkill( mAtk_3 * 6 , "2" , mController.mHeroList , null );
 
 		// The area animation's end trigger fires 2 seconds after the effect spawns;
 		// Attack_3_Come_End then returns the dragon to idle.

@@ -225,7 +225,7 @@ public class csHeroArrowController : csHeroBase {
 				if (_skillStop != "Y") { 
 					if(mCurrentAgainAttack == 0){
 						csBGMManager.PlayEffect("Sound_1_01_skill_activate");
-						mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");
+						if (mMainController.mEnemyCreateController != null) mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");
 						
 						GameObject fxObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart",string.Empty);
 						fxObj.transform.position = base.transform.position;
@@ -269,7 +269,7 @@ public class csHeroArrowController : csHeroBase {
 					mIsSkill = false;
 					
 					if (mSkillKey == "Skill_1" || mSkillKey == "Skill_2" || mSkillKey == "Skill_3") {//단일 체력 회복
-						List<GameObject> _lstHero = mMainController.mEnemyCreateController.mHeroObj;
+						List<GameObject> _lstHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 						int _idx = 0;
 
 						// Starts at 1 because index 0 is the first candidate; the loop keeps the
@@ -295,7 +295,7 @@ public class csHeroArrowController : csHeroBase {
 
 						mMainController.mSkillController.ActionSkillHeal (mSkillKey, _lstHero [_idx], _attackValue, mHealerHealAdd, null);
 					} else if (mSkillKey == "Skill_4") {//지속 체력 회복
-						List<GameObject> _lstHero = mMainController.mEnemyCreateController.mHeroObj;
+						List<GameObject> _lstHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 						int _idx = 0;
 						
 						for (int i = 1; i < _lstHero.Count; i++) {
@@ -354,7 +354,7 @@ public class csHeroArrowController : csHeroBase {
 					} else if (mSkillKey == "Skill_33") {//TinaShield
 						mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
 
-						mMainController.mSkillController.ActionShield (mSkillKey, mMainController.mEnemyCreateController.mHeroObj);
+						mMainController.mSkillController.ActionShield (mSkillKey, mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList);
 					}
 				} else {
 					HeroNormalAttack();
@@ -369,7 +369,7 @@ public class csHeroArrowController : csHeroBase {
 			
 				if (mIsSkill == true) {
 					if(mCurrentAgainAttack == 0){
-						mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");						
+						if (mMainController.mEnemyCreateController != null) mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");						
 						GameObject fxObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart",string.Empty);
 						fxObj.transform.position = base.transform.position;
 					}
@@ -407,7 +407,7 @@ public class csHeroArrowController : csHeroBase {
 					mIsSkill = false;
 
 					if (mSkillKey == "Skill_1" || mSkillKey == "Skill_2" || mSkillKey == "Skill_3") {
-						List<GameObject> _lstHero = mMainController.mEnemyCreateController.mHeroObj;
+						List<GameObject> _lstHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 						int _idx = 0;
 
 						for (int i = 1; i < _lstHero.Count; i++) {
@@ -428,7 +428,7 @@ public class csHeroArrowController : csHeroBase {
 
 						mMainController.mSkillController.ActionSkillHeal (mSkillKey, _lstHero [_idx], _attackValue, mHealerHealAdd, null);
 					} else if (mSkillKey == "Skill_4") {
-						List<GameObject> _lstHero = mMainController.mEnemyCreateController.mHeroObj;
+						List<GameObject> _lstHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 						int _idx = 0;
 
 						for (int i = 1; i < _lstHero.Count; i++) {
@@ -469,7 +469,7 @@ public class csHeroArrowController : csHeroBase {
 					} else if (mSkillKey == "Skill_33") {//TinaShield
 						mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
 						
-						mMainController.mSkillController.ActionShield (mSkillKey, mMainController.mEnemyCreateController.mHeroObj);
+						mMainController.mSkillController.ActionShield (mSkillKey, mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList);
 					}
 				}
 			} else {
@@ -585,7 +585,7 @@ public class csHeroArrowController : csHeroBase {
 					// Copies the enemy list so enemies removed during SubHp do not change the
 					// loop. Every enemy within 0.3 of the target takes the full hit, the target
 					// included.
-					List<GameObject> _lstEnemyObj = new List<GameObject> (mMainController.mEnemyCreateController.mEnemyContainer);
+					List<GameObject> _lstEnemyObj = mMainController.mEnemyCreateController != null ? new List<GameObject> (mMainController.mEnemyCreateController.mEnemyContainer) : new List<GameObject> { mSelectEnemy };
 					
 					for (int i = 0; i < _lstEnemyObj.Count; i++) {
 						if (_lstEnemyObj [i] != null && mSelectEnemy != null) {

@@ -555,7 +555,7 @@ public class csHeroBase : csEventReceiver
                     // csWhirlwindController. The hero image is hidden until EndWhirlwind.
                     csBGMManager.PlayEffect("Sound_1_09_skill_whirlwind");
 
-                    mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");
+                    if (mMainController.mEnemyCreateController != null) mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");
                     GameObject start = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart", string.Empty);
                     start.transform.position = this.transform.position;
 
@@ -996,7 +996,7 @@ public class csHeroBase : csEventReceiver
                 // blocks in InBottomSlot and must stay in step with them.
                 if (mSkillKey_1 == "Skill_41" || mSkillKey_2 == "Skill_41")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
                     float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_41", "SkillPer"));
                     Per *= 0.01f;
                     Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
@@ -1011,7 +1011,7 @@ public class csHeroBase : csEventReceiver
 
                 if (mSkillKey_1 == "Skill_25" || mSkillKey_2 == "Skill_25")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
                     float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_25", "SkillPer"));
                     Per *= 0.01f;
                     Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
@@ -1026,7 +1026,7 @@ public class csHeroBase : csEventReceiver
                 {
                     // Skill_34 is set, not subtracted. If another hero still has it, the reduction
                     // stays at one share. Otherwise it drops to 0.
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
                     bool skill = false;
 
                     float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_34", "SkillPer"));
@@ -1060,7 +1060,7 @@ public class csHeroBase : csEventReceiver
 
                 if (mSkillKey_1 == "Skill_35" || mSkillKey_2 == "Skill_35" || mSkillKey_1 == "Skill_44" || mSkillKey_2 == "Skill_44")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 
                     float PerMagic = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_35", "SkillPer"));
                     PerMagic *= 0.01f;
@@ -1099,7 +1099,7 @@ public class csHeroBase : csEventReceiver
                     Per *= 0.01f;
                     Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
 
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 
                     for (int i = 0; i < tempHero.Count; i++)
                     {
@@ -1112,7 +1112,7 @@ public class csHeroBase : csEventReceiver
                 // zeroes that bonus on them.
                 if (mHeroKey == "Hero_71")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 
                     for (int i = 0; i < tempHero.Count; i++)
                     {
@@ -1127,7 +1127,7 @@ public class csHeroBase : csEventReceiver
                 }
                 else if (mHeroKey == "Hero_63")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 
                     for (int i = 0; i < tempHero.Count; i++)
                     {
@@ -1142,7 +1142,7 @@ public class csHeroBase : csEventReceiver
                 }
                 else if (mHeroKey == "Hero_67")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 
                     for (int i = 0; i < tempHero.Count; i++)
                     {
@@ -1439,7 +1439,7 @@ public class csHeroBase : csEventReceiver
             // Same aura removal as in HeroDie. Keep both in step.
             if (mSkillKey_1 == "Skill_41" || mSkillKey_2 == "Skill_41")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
                 float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_41", "SkillPer"));
                 Per *= 0.01f;
                 Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
@@ -1454,7 +1454,7 @@ public class csHeroBase : csEventReceiver
 
             if (mSkillKey_1 == "Skill_25" || mSkillKey_2 == "Skill_25")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
                 float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_25", "SkillPer"));
                 Per *= 0.01f;
                 Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
@@ -1467,7 +1467,7 @@ public class csHeroBase : csEventReceiver
 
             if (mSkillKey_1 == "Skill_34" || mSkillKey_2 == "Skill_34")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
                 bool skill = false;
 
                 float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_34", "SkillPer"));
@@ -1500,7 +1500,7 @@ public class csHeroBase : csEventReceiver
 
             if (mSkillKey_1 == "Skill_35" || mSkillKey_2 == "Skill_35" || mSkillKey_1 == "Skill_44" || mSkillKey_2 == "Skill_44")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 
                 float PerMagic = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_35", "SkillPer"));
                 PerMagic *= 0.01f;
@@ -1535,7 +1535,7 @@ public class csHeroBase : csEventReceiver
                 Per *= 0.01f;
                 Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
 
-                List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 
                 for (int i = 0; i < tempHero.Count; i++)
                 {
@@ -1546,7 +1546,7 @@ public class csHeroBase : csEventReceiver
 
             if (mHeroKey == "Hero_71")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 
                 for (int i = 0; i < tempHero.Count; i++)
                 {
@@ -1561,7 +1561,7 @@ public class csHeroBase : csEventReceiver
             }
             else if (mHeroKey == "Hero_63")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 
                 for (int i = 0; i < tempHero.Count; i++)
                 {
@@ -1576,7 +1576,7 @@ public class csHeroBase : csEventReceiver
             }
             else if (mHeroKey == "Hero_67")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController.mHeroObj;
+                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 
                 for (int i = 0; i < tempHero.Count; i++)
                 {
@@ -1840,6 +1840,10 @@ public class csHeroBase : csEventReceiver
                 {
                     EnemyList = mMainController.mWantedController.mEnemyContainer;
                 }
+                else if (mHeroButton.mDragonMapController != null)
+                {
+                    EnemyList = new List<GameObject> { mHeroButton.mDragonMapController.mDragonController.gameObject };
+                }
 
                 // EnemyList stays null if neither controller exists.
                 if (EnemyList.Count > 0)
@@ -1942,7 +1946,7 @@ public class csHeroBase : csEventReceiver
                             CancelInvoke("SettingAttack");
                         }
 
-                        List<GameObject> EnemyList = mMainController.mEnemyCreateController.mEnemyContainer;
+                        List<GameObject> EnemyList = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mEnemyContainer : new List<GameObject> { mHeroButton.mDragonMapController.mDragonController.gameObject };
                         List<int> tempWinIndex = new List<int>();
                         List<float> tempWinDis = new List<float>();
 

@@ -362,7 +362,7 @@ public class csHeroController : csHeroBase {
 						{
 							csBGMManager.PlayEffect("Sound_1_01_skill_activate");
 							
-							mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");
+							if (mMainController.mEnemyCreateController != null) mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");
 							
 							GameObject fxobj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart");
 							fxobj.transform.position = this.transform.position;
@@ -404,7 +404,7 @@ public class csHeroController : csHeroBase {
 						
 						if(mSkillKey == "Skill_1" || mSkillKey == "Skill_2" || mSkillKey == "Skill_3")
 						{
-							List<GameObject> heroList = mMainController.mEnemyCreateController.mHeroObj;
+							List<GameObject> heroList = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 							// Targets the ally with the lowest HP fraction. The search starts from
 							// index 0, and on a tie the earlier ally is kept. Example: 30/100
 							// beats 50/200, because 0.30 is above 0.25 is false, so the 50/200
@@ -430,7 +430,7 @@ public class csHeroController : csHeroBase {
 						}
 						else if(mSkillKey == "Skill_4")
 						{
-							List<GameObject> heroList = mMainController.mEnemyCreateController.mHeroObj;
+							List<GameObject> heroList = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 							int maxHealerIndex = 0;
 							for(int i = 1; i < heroList.Count; i++)
 							{
@@ -545,7 +545,7 @@ public class csHeroController : csHeroBase {
 						else if(mSkillKey == "Skill_33")
 						{
 							mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							mMainController.mSkillController.ActionShield(mSkillKey, mMainController.mEnemyCreateController.mHeroObj);
+							mMainController.mSkillController.ActionShield(mSkillKey, mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList);
 						}
 						else if(mSkillKey == "Skill_40")
 						{							
@@ -583,7 +583,7 @@ public class csHeroController : csHeroBase {
 					{
 						if(mCurrentAgainAttack == 0)
 						{
-							mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");
+							if (mMainController.mEnemyCreateController != null) mMainController.mEnemyCreateController.mMapAnim.SetTrigger("Skill");
 							
 							GameObject fxobj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/Fx_SkillStart");
 							fxobj.transform.position = this.transform.position;
@@ -623,7 +623,7 @@ public class csHeroController : csHeroBase {
 						
 						if(mSkillKey == "Skill_1" || mSkillKey == "Skill_2" || mSkillKey == "Skill_3")
 						{
-							List<GameObject> heroList = mMainController.mEnemyCreateController.mHeroObj;
+							List<GameObject> heroList = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 							int maxHealerIndex = 0;
 							for(int i = 1; i < heroList.Count; i++)
 							{
@@ -645,7 +645,7 @@ public class csHeroController : csHeroBase {
 						}
 						else if(mSkillKey == "Skill_4")
 						{
-							List<GameObject> heroList = mMainController.mEnemyCreateController.mHeroObj;
+							List<GameObject> heroList = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
 							int maxHealerIndex = 0;
 							for(int i = 1; i < heroList.Count; i++)
 							{
@@ -734,7 +734,7 @@ public class csHeroController : csHeroBase {
 						else if(mSkillKey == "Skill_33")
 						{
 							mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							mMainController.mSkillController.ActionShield(mSkillKey, mMainController.mEnemyCreateController.mHeroObj);
+							mMainController.mSkillController.ActionShield(mSkillKey, mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList);
 						}
 						else if(mSkillKey == "Skill_40")
 						{							
@@ -837,7 +837,7 @@ public class csHeroController : csHeroBase {
 			{
 				// The splash hits every enemy within 0.3 of the target, and that includes the
 				// target itself at distance 0.
-				List<GameObject> targetList = mMainController.mEnemyCreateController.mEnemyContainer;
+				List<GameObject> targetList = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mEnemyContainer : new List<GameObject> { mSelectEnemy };
 
 				for(int i = 0; i < targetList.Count; i++)
 				{

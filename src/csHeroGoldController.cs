@@ -192,7 +192,7 @@ public class csHeroGoldController : csHeroBase
 			{
 				base.CancelInvoke("SettingAttack");
 			}
-			GameObject mOreObj = this.mMainController.mEnemyCreateController.mOreObj;
+			GameObject mOreObj = this.mMainController.mEnemyCreateController != null ? this.mMainController.mEnemyCreateController.mOreObj : null;
 			if (mOreObj != null)
 			{
 				this.mSelectEnemy = mOreObj;

@@ -6,6 +6,7 @@ public class csHeroSkillController : MonoBehaviour
 	public List<GameObject> mHeroObj = new List<GameObject>();
 	public List<GameObject> mEnemyObj = new List<GameObject>();
 	public csEnemyCreateController mEnemyCreateController;
+	public csDragonMapController mDragonMapController;
 
 	private int mShieldTime = 0;
 	private GameObject mAngelShieldObj;
@@ -57,7 +58,7 @@ public class csHeroSkillController : MonoBehaviour
 			csBGMManager.PlayEffect("Sound_1_02_skill_hill");
 			// This copies the reference, so mHeroObj and the creator's list are the same list from
 			// here on.
-			mHeroObj = mEnemyCreateController.mHeroObj;
+			mHeroObj = mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
 			float _per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill",_type,"SkillPer"));
 			_per *= 0.01f;
 			// Ceil of a fraction turns any SkillPer from 1 to 100 into 1, and 101 to 200 into 2,
@@ -97,7 +98,7 @@ public class csHeroSkillController : MonoBehaviour
 			// throws.
 			_healingObj.mHealingFieldObj = _skill;
 			_skill.transform.position = _target.transform.position;
-			_skill.GetComponent<csHealingFieldController>().mHeroObj = mEnemyCreateController.mHeroObj;
+			_skill.GetComponent<csHealingFieldController>().mHeroObj = mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
 
 			if(_healAdd > 0)
 			{
@@ -112,7 +113,7 @@ public class csHeroSkillController : MonoBehaviour
 		else if(_type == "Skill_37")//전체 힐링
 		{
 			csBGMManager.PlayEffect("Sound_1_02_skill_hill");
-			mHeroObj = mEnemyCreateController.mHeroObj;
+			mHeroObj = mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
 			float _per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill",_type,"SkillPer"));
 			_per *= 0.01f;
 			// This rounds up to whole percents. Example: SkillPer 12.3 gives 0.123, then
@@ -716,7 +717,7 @@ public class csHeroSkillController : MonoBehaviour
 
 				// The fireball receives the live enemy list, not a copy, so it sees spawns and
 				// removals made after casting.
-				_fireObj.GetComponent<csFireBallController>().mSelectEnemy = mEnemyCreateController.mEnemyContainer;
+				_fireObj.GetComponent<csFireBallController>().mSelectEnemy = mEnemyCreateController != null ? mEnemyCreateController.mEnemyContainer : new List<GameObject> { mDragonMapController.mDragonController.gameObject };
 
 				float _per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill",_type,"SkillPer"));
 				_per *= 0.01f;
@@ -865,7 +866,7 @@ public class csHeroSkillController : MonoBehaviour
 			_skillAtt += (int)Mathf.Ceil((float)_skillBoom);
 		}
 		// A copy is taken so enemies removed during SubHp do not shift the loop.
-		mEnemyObj = new List<GameObject>(mEnemyCreateController.mEnemyContainer);
+		mEnemyObj = new List<GameObject>(mEnemyCreateController != null ? mEnemyCreateController.mEnemyContainer : new List<GameObject> { mDragonMapController.mDragonController.gameObject });
 
 		for(int i = 0; i < mEnemyObj.Count; i++)
 		{
@@ -887,7 +888,7 @@ public class csHeroSkillController : MonoBehaviour
 		if(_type == "Skill_40")
 		{
 			// Every living enemy switches its target to the caster.
-			mEnemyObj = new List<GameObject>(mEnemyCreateController.mEnemyContainer);
+			mEnemyObj = new List<GameObject>(mEnemyCreateController != null ? mEnemyCreateController.mEnemyContainer : new List<GameObject> { mDragonMapController.mDragonController.gameObject });
 			
 			for(int i = 0; i < mEnemyObj.Count; i++)
 			{
@@ -1014,7 +1015,7 @@ public class csHeroSkillController : MonoBehaviour
 					csBGMManager.PlayEffect("Sound_1_21_skill_buff1");
 					GameObject _skill = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("skill/Skill_Doro", string.Empty);
 					_skill.transform.position = Vector3.zero;
-					List<GameObject> _hero1 = mEnemyCreateController.mHeroObj;
+					List<GameObject> _hero1 = mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
 
 					for(int i = 0; i < _hero1.Count; i++)
 					{
@@ -1041,7 +1042,7 @@ public class csHeroSkillController : MonoBehaviour
 	void AttackAddDonw()
 	{
 		// Every hero's attack bonus is reset to 0, including heroes added after the cast.
-		List<GameObject> _hero = mEnemyCreateController.mHeroObj;
+		List<GameObject> _hero = mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
 		
 		for(int i = 0; i < _hero.Count; i++)
 		{
@@ -1115,7 +1116,7 @@ public class csHeroSkillController : MonoBehaviour
 	private void TinaShieldState()
 	{
 		// A copy of the hero list is walked so changes to it during the loop do not matter.
-		List<GameObject> _hero = new List<GameObject>(mEnemyCreateController.mHeroObj);
+		List<GameObject> _hero = new List<GameObject>(mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList);
 		for(int i = 0; i < _hero.Count; i++)
 		{
 			if(_hero[i] != null)
@@ -1130,7 +1131,7 @@ public class csHeroSkillController : MonoBehaviour
 		// Chain lightning step: one strike per call, re-invoked every 0.5s until mThunderMaxCount
 		// calls have run. A call that picks a null slot, or an enemy outside -1.75..1.75 on x,
 		// still counts as a strike, so fewer hits can land than the count.
-		mEnemyObj = mEnemyCreateController.mEnemyContainer;
+		mEnemyObj = mEnemyCreateController != null ? mEnemyCreateController.mEnemyContainer : new List<GameObject> { mDragonMapController.mDragonController.gameObject };
 		if(mEnemyObj.Count > 0)
 		{
 			csBGMManager.PlayEffect("Sound_1_12_skill_thunder");

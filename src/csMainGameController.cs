@@ -1376,7 +1376,11 @@ public class csMainGameController : csEventReceiver {
     public void HeroDie(GameObject _obj)
     {
         string mWantedString = csPlayerSecure.GetInstance().GetString("WantedState");
-        if (mWantedString != "Y")
+        if (mIsDragon)
+        {
+            mHeroButtonController.mDragonMapController.mHeroList.Remove(_obj);
+        }
+        else if (mWantedString != "Y")
         {
             mEnemyCreateController.HeroDie(_obj);
         }
@@ -1408,7 +1412,7 @@ public class csMainGameController : csEventReceiver {
             }
             
             // No all-dead popup on the devil stage.
-            if (mIsAllDie && !mEnemyCreateController.mIsDavilStage)
+            if (mIsAllDie && (mEnemyCreateController == null || !mEnemyCreateController.mIsDavilStage))
             {
                 mPopupController.AllDiePopupCreate();
             }

@@ -1,5 +1,5 @@
 // Stand-in for the UIFollowTarget (NGUI HUD) the project uses: keeps a widget over a target's screen point;
-// with mOnecFollow set it turns itself off after the first visible placement.
+// with mOnecFollow set it turns itself off after the first visible placement; once its target is destroyed it removes itself.
 using UnityEngine;
 
 public class UIFollowTarget : MonoBehaviour
@@ -20,6 +20,7 @@ public class UIFollowTarget : MonoBehaviour
 
 	public virtual void Update()
 	{
+		if ((object)target != null && !target) { Destroy(gameObject); return; }
 		if (!target || gameCamera == null || uiCamera == null) return;
 		if (mTrans == null) mTrans = transform;
 		Vector3 pos = gameCamera.WorldToViewportPoint(target.position);
