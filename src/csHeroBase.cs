@@ -1845,7 +1845,7 @@ public class csHeroBase : csEventReceiver
                     EnemyList = new List<GameObject> { mHeroButton.mDragonMapController.mDragonController.gameObject };
                 }
 
-                // EnemyList stays null if neither controller exists.
+                // EnemyList stays null if no scene controller exists.
                 if (EnemyList.Count > 0)
                 {
                     float enemyDis = 0;

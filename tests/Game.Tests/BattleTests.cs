@@ -164,11 +164,14 @@ public class BattleTests
 		csHeroBase hero = Deploy(0);
 		Assert.Equal("Battle", csPlayerInfoManager.GetInstance().GetHeroInfo(0, "BattleState"));
 		Assert.NotEqual(before, Get("BattleHeroCount"));
+		Assert.Contains(Program.Screen(), l => l.Contains("HeroHpBar(Clone)/mHpLabel"));
 		csCashItemInfoManager.GetInstance().AddItemCount("CurrentGold", "1000", false);
 		EngineHost.Call(buttons[0], "ButtonActionHeroLevelUp");
 		Assert.Equal("2", csPlayerInfoManager.GetInstance().GetHeroInfo(0, "Level"));
 		Assert.Equal("800", Count("CurrentGold"));
 		EngineHost.Call(buttons[0], "ButtonActionBattle");	// back to its slot
+		EngineHost.RunSeconds(0.1f);
+		Assert.DoesNotContain(Program.Screen(), l => l.Contains("HeroHpBar"));	// its bar went with it
 		Assert.Equal(before, Get("BattleHeroCount"));
 		Assert.NotEqual("Battle", csPlayerInfoManager.GetInstance().GetHeroInfo(0, "BattleState"));
 		EngineHost.Call(buttons[4], "ButtonActionSlotOpen");	// the fifth slot is for sale: 500 gold
@@ -438,7 +441,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void TheDragonIsBuiltFromBigBossAndLeadsBackToTheHouse()
+	public void TheDragonFightsTheDeployedHeroesAndItsDeathLeadsBackToTheHouse()
 	{
 		using var w = new GameWorld(_server: true);
 		ToBattle(w);
@@ -451,11 +454,24 @@ public class BattleTests
 		Assert.True(GameWorld.StepUntil(() => EngineHost.ActiveScene == "SceneDragon"));
 		EngineHost.RunSeconds(1);
 		var map = GameWorld.Find<csDragonMapController>();
-		Dictionary<string, string> row = csPlayerInfoManager.GetInstance().GetXmlData("Dragon", "1");
-		Assert.Equal(int.Parse(row["MaxHp"]), map.mDragonController.mCurrHp);
-		Assert.NotNull(map.mDragonController.mHpBar);
-		map.mSceneMoveState = true;	// no code sets it (the scene's clip end on arrival needs it false): the leaving branch
-		GameWorld.Tap("csDragonMapController", "Listener", "MoveMent");
+		csEnemyDragonController dragon = map.mDragonController;
+		Assert.Equal(int.Parse(csPlayerInfoManager.GetInstance().GetXmlData("Dragon", "1")["MaxHp"]), dragon.mCurrHp);
+		var buttons = GameWorld.Find<csHeroButtonController>().mListButton;
+		csHeroBase hero = Deploy(0);
+		GameWorld.Tap("csEnemyDragonController", "Attack_1_Start");	// the breath reaches the hero where it was sent in
+		GameWorld.Tap("csEnemyDragonController", "Attack_1_End");
+		Assert.Equal(hero.mMaxHp - dragon.mAtk_1, hero.mCurrHp);
+		EngineHost.Call(buttons[0], "ButtonActionBattle");	// back to its slot
+		Assert.Empty(map.mHeroList);
+		hero = Deploy(1);
+		EngineHost.RunSeconds(3);	// it walks up to the dragon
+		Clips(1);
+		Assert.True(dragon.mCurrHp < dragon.mMaxHp);
+		GameWorld.Tap("csEnemyDragonController", "AttackTiming");	// the close attack
+		Assert.Equal(hero.mMaxHp - dragon.mAtk_2, hero.mCurrHp);
+		for (int i = 0; i < 1000 && !dragon.mDieState; i++) EngineHost.Call(hero, "AttackTiming");
+		Assert.Equal(0, dragon.mCurrHp);
+		GameWorld.Tap("csDragonMapController", "Listener", "MoveMent");	// the scene move's clip end
 		Assert.True(GameWorld.StepUntil(() => EngineHost.ActiveScene == "SceneHouse"));
 	}
 

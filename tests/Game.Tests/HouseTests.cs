@@ -73,6 +73,12 @@ public class HouseTests
 		GameWorld.Tap("csHeroBuyController", "ButtonActionListReset");
 		Assert.Equal("0", Count("CurrentGem"));
 		Assert.Equal("N", S.GetString("CharacterBuyIndex_1"));
+		GameWorld.Tap("csHeroBuyController", "ButtonActionClose");
+		GameWorld.Tap("HeroRecruitPanel(Clone)", "DestoryGameObject");	// the exit clip's end
+		Assert.False(Open("HeroRecruitPanel"));
+		Cash.SetItemCount("CurrentGem", "7");
+		main.ShowHeroBuyPopup();	// a fresh panel with the current gems
+		Assert.Equal("7", main.mPopupController.mHeroBuyController.mGemLabel.text);
 	}
 
 	static bool Open(string _panel) => Program.Screen().Any(l => l.StartsWith("[open]") && l.EndsWith(_panel + "(Clone)"));
@@ -277,6 +283,9 @@ public class HouseTests
 		GameWorld.Tap("csBlackMarketController", "ButtonActionReset");	// a new roll for 10 gems
 		Assert.Equal("0", Count("CurrentGem"));
 		Assert.NotEqual("Y", S.GetString("BlackMarket_Slot_3"));
+		GameWorld.Tap("csBlackMarketController", "ButtonActionClose");
+		GameWorld.Tap("BlackMarketPanel(Clone)", "DestoryGameObject");	// the exit clip's end
+		Assert.False(Open("BlackMarketPanel"));
 	}
 
 	[Fact]
