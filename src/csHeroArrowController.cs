@@ -269,7 +269,7 @@ public class csHeroArrowController : csHeroBase {
 					mIsSkill = false;
 					
 					if (mSkillKey == "Skill_1" || mSkillKey == "Skill_2" || mSkillKey == "Skill_3") {//단일 체력 회복
-						List<GameObject> _lstHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+						List<GameObject> _lstHero = FieldHeroes();
 						int _idx = 0;
 
 						// Starts at 1 because index 0 is the first candidate; the loop keeps the
@@ -295,7 +295,7 @@ public class csHeroArrowController : csHeroBase {
 
 						mMainController.mSkillController.ActionSkillHeal (mSkillKey, _lstHero [_idx], _attackValue, mHealerHealAdd, null);
 					} else if (mSkillKey == "Skill_4") {//지속 체력 회복
-						List<GameObject> _lstHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+						List<GameObject> _lstHero = FieldHeroes();
 						int _idx = 0;
 						
 						for (int i = 1; i < _lstHero.Count; i++) {
@@ -354,7 +354,7 @@ public class csHeroArrowController : csHeroBase {
 					} else if (mSkillKey == "Skill_33") {//TinaShield
 						mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
 
-						mMainController.mSkillController.ActionShield (mSkillKey, mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList);
+						mMainController.mSkillController.ActionShield (mSkillKey, FieldHeroes());
 					}
 				} else {
 					HeroNormalAttack();
@@ -407,7 +407,7 @@ public class csHeroArrowController : csHeroBase {
 					mIsSkill = false;
 
 					if (mSkillKey == "Skill_1" || mSkillKey == "Skill_2" || mSkillKey == "Skill_3") {
-						List<GameObject> _lstHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+						List<GameObject> _lstHero = FieldHeroes();
 						int _idx = 0;
 
 						for (int i = 1; i < _lstHero.Count; i++) {
@@ -428,7 +428,7 @@ public class csHeroArrowController : csHeroBase {
 
 						mMainController.mSkillController.ActionSkillHeal (mSkillKey, _lstHero [_idx], _attackValue, mHealerHealAdd, null);
 					} else if (mSkillKey == "Skill_4") {
-						List<GameObject> _lstHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+						List<GameObject> _lstHero = FieldHeroes();
 						int _idx = 0;
 
 						for (int i = 1; i < _lstHero.Count; i++) {
@@ -469,7 +469,7 @@ public class csHeroArrowController : csHeroBase {
 					} else if (mSkillKey == "Skill_33") {//TinaShield
 						mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
 						
-						mMainController.mSkillController.ActionShield (mSkillKey, mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList);
+						mMainController.mSkillController.ActionShield (mSkillKey, FieldHeroes());
 					}
 				}
 			} else {

@@ -996,7 +996,7 @@ public class csHeroBase : csEventReceiver
                 // blocks in InBottomSlot and must stay in step with them.
                 if (mSkillKey_1 == "Skill_41" || mSkillKey_2 == "Skill_41")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                    List<GameObject> tempHero = FieldHeroes();
                     float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_41", "SkillPer"));
                     Per *= 0.01f;
                     Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
@@ -1011,7 +1011,7 @@ public class csHeroBase : csEventReceiver
 
                 if (mSkillKey_1 == "Skill_25" || mSkillKey_2 == "Skill_25")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                    List<GameObject> tempHero = FieldHeroes();
                     float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_25", "SkillPer"));
                     Per *= 0.01f;
                     Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
@@ -1026,7 +1026,7 @@ public class csHeroBase : csEventReceiver
                 {
                     // Skill_34 is set, not subtracted. If another hero still has it, the reduction
                     // stays at one share. Otherwise it drops to 0.
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                    List<GameObject> tempHero = FieldHeroes();
                     bool skill = false;
 
                     float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_34", "SkillPer"));
@@ -1060,7 +1060,7 @@ public class csHeroBase : csEventReceiver
 
                 if (mSkillKey_1 == "Skill_35" || mSkillKey_2 == "Skill_35" || mSkillKey_1 == "Skill_44" || mSkillKey_2 == "Skill_44")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                    List<GameObject> tempHero = FieldHeroes();
 
                     float PerMagic = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_35", "SkillPer"));
                     PerMagic *= 0.01f;
@@ -1099,7 +1099,7 @@ public class csHeroBase : csEventReceiver
                     Per *= 0.01f;
                     Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
 
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                    List<GameObject> tempHero = FieldHeroes();
 
                     for (int i = 0; i < tempHero.Count; i++)
                     {
@@ -1112,7 +1112,7 @@ public class csHeroBase : csEventReceiver
                 // zeroes that bonus on them.
                 if (mHeroKey == "Hero_71")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                    List<GameObject> tempHero = FieldHeroes();
 
                     for (int i = 0; i < tempHero.Count; i++)
                     {
@@ -1127,7 +1127,7 @@ public class csHeroBase : csEventReceiver
                 }
                 else if (mHeroKey == "Hero_63")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                    List<GameObject> tempHero = FieldHeroes();
 
                     for (int i = 0; i < tempHero.Count; i++)
                     {
@@ -1142,7 +1142,7 @@ public class csHeroBase : csEventReceiver
                 }
                 else if (mHeroKey == "Hero_67")
                 {
-                    List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                    List<GameObject> tempHero = FieldHeroes();
 
                     for (int i = 0; i < tempHero.Count; i++)
                     {
@@ -1439,7 +1439,7 @@ public class csHeroBase : csEventReceiver
             // Same aura removal as in HeroDie. Keep both in step.
             if (mSkillKey_1 == "Skill_41" || mSkillKey_2 == "Skill_41")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                List<GameObject> tempHero = FieldHeroes();
                 float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_41", "SkillPer"));
                 Per *= 0.01f;
                 Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
@@ -1454,7 +1454,7 @@ public class csHeroBase : csEventReceiver
 
             if (mSkillKey_1 == "Skill_25" || mSkillKey_2 == "Skill_25")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                List<GameObject> tempHero = FieldHeroes();
                 float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_25", "SkillPer"));
                 Per *= 0.01f;
                 Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
@@ -1467,7 +1467,7 @@ public class csHeroBase : csEventReceiver
 
             if (mSkillKey_1 == "Skill_34" || mSkillKey_2 == "Skill_34")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                List<GameObject> tempHero = FieldHeroes();
                 bool skill = false;
 
                 float Per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_34", "SkillPer"));
@@ -1500,7 +1500,7 @@ public class csHeroBase : csEventReceiver
 
             if (mSkillKey_1 == "Skill_35" || mSkillKey_2 == "Skill_35" || mSkillKey_1 == "Skill_44" || mSkillKey_2 == "Skill_44")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                List<GameObject> tempHero = FieldHeroes();
 
                 float PerMagic = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", "Skill_35", "SkillPer"));
                 PerMagic *= 0.01f;
@@ -1535,7 +1535,7 @@ public class csHeroBase : csEventReceiver
                 Per *= 0.01f;
                 Per = Mathf.Ceil(Per / 0.01f) * 0.01f;
 
-                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                List<GameObject> tempHero = FieldHeroes();
 
                 for (int i = 0; i < tempHero.Count; i++)
                 {
@@ -1546,7 +1546,7 @@ public class csHeroBase : csEventReceiver
 
             if (mHeroKey == "Hero_71")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                List<GameObject> tempHero = FieldHeroes();
 
                 for (int i = 0; i < tempHero.Count; i++)
                 {
@@ -1561,7 +1561,7 @@ public class csHeroBase : csEventReceiver
             }
             else if (mHeroKey == "Hero_63")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                List<GameObject> tempHero = FieldHeroes();
 
                 for (int i = 0; i < tempHero.Count; i++)
                 {
@@ -1576,7 +1576,7 @@ public class csHeroBase : csEventReceiver
             }
             else if (mHeroKey == "Hero_67")
             {
-                List<GameObject> tempHero = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+                List<GameObject> tempHero = FieldHeroes();
 
                 for (int i = 0; i < tempHero.Count; i++)
                 {
@@ -1608,6 +1608,12 @@ public class csHeroBase : csEventReceiver
 
             mMainController.ShowSysMessage(msg);
         }
+    }
+
+    // The heroes on this scene's field: the stage's, or the dragon's.
+    protected List<GameObject> FieldHeroes()
+    {
+        return mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
     }
 
     public virtual void AttackTiming()

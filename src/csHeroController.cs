@@ -404,7 +404,7 @@ public class csHeroController : csHeroBase {
 						
 						if(mSkillKey == "Skill_1" || mSkillKey == "Skill_2" || mSkillKey == "Skill_3")
 						{
-							List<GameObject> heroList = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+							List<GameObject> heroList = FieldHeroes();
 							// Targets the ally with the lowest HP fraction. The search starts from
 							// index 0, and on a tie the earlier ally is kept. Example: 30/100
 							// beats 50/200, because 0.30 is above 0.25 is false, so the 50/200
@@ -430,7 +430,7 @@ public class csHeroController : csHeroBase {
 						}
 						else if(mSkillKey == "Skill_4")
 						{
-							List<GameObject> heroList = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+							List<GameObject> heroList = FieldHeroes();
 							int maxHealerIndex = 0;
 							for(int i = 1; i < heroList.Count; i++)
 							{
@@ -545,7 +545,7 @@ public class csHeroController : csHeroBase {
 						else if(mSkillKey == "Skill_33")
 						{
 							mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							mMainController.mSkillController.ActionShield(mSkillKey, mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList);
+							mMainController.mSkillController.ActionShield(mSkillKey, FieldHeroes());
 						}
 						else if(mSkillKey == "Skill_40")
 						{							
@@ -623,7 +623,7 @@ public class csHeroController : csHeroBase {
 						
 						if(mSkillKey == "Skill_1" || mSkillKey == "Skill_2" || mSkillKey == "Skill_3")
 						{
-							List<GameObject> heroList = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+							List<GameObject> heroList = FieldHeroes();
 							int maxHealerIndex = 0;
 							for(int i = 1; i < heroList.Count; i++)
 							{
@@ -645,7 +645,7 @@ public class csHeroController : csHeroBase {
 						}
 						else if(mSkillKey == "Skill_4")
 						{
-							List<GameObject> heroList = mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList;
+							List<GameObject> heroList = FieldHeroes();
 							int maxHealerIndex = 0;
 							for(int i = 1; i < heroList.Count; i++)
 							{
@@ -734,7 +734,7 @@ public class csHeroController : csHeroBase {
 						else if(mSkillKey == "Skill_33")
 						{
 							mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
-							mMainController.mSkillController.ActionShield(mSkillKey, mMainController.mEnemyCreateController != null ? mMainController.mEnemyCreateController.mHeroObj : mHeroButton.mDragonMapController.mHeroList);
+							mMainController.mSkillController.ActionShield(mSkillKey, FieldHeroes());
 						}
 						else if(mSkillKey == "Skill_40")
 						{							

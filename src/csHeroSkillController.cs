@@ -26,6 +26,17 @@ public class csHeroSkillController : MonoBehaviour
 	private bool mCri = false;
 	private int mAttPlus;
 
+	// The heroes and the enemies on this scene's field: the stage's, or the dragon's.
+	List<GameObject> FieldHeroes()
+	{
+		return mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
+	}
+
+	List<GameObject> FieldEnemies()
+	{
+		return mEnemyCreateController != null ? mEnemyCreateController.mEnemyContainer : new List<GameObject> { mDragonMapController.mDragonController.gameObject };
+	}
+
 	//////////////////////////////////////////////////////////////////////////////////////path heal
 	public void ActionSkillHeal(string _type, GameObject _target, int _att = 0, float _healAdd = 0, csHeroBase _healingObj = null)
 	{
@@ -58,7 +69,7 @@ public class csHeroSkillController : MonoBehaviour
 			csBGMManager.PlayEffect("Sound_1_02_skill_hill");
 			// This copies the reference, so mHeroObj and the creator's list are the same list from
 			// here on.
-			mHeroObj = mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
+			mHeroObj = FieldHeroes();
 			float _per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill",_type,"SkillPer"));
 			_per *= 0.01f;
 			// Ceil of a fraction turns any SkillPer from 1 to 100 into 1, and 101 to 200 into 2,
@@ -98,7 +109,7 @@ public class csHeroSkillController : MonoBehaviour
 			// throws.
 			_healingObj.mHealingFieldObj = _skill;
 			_skill.transform.position = _target.transform.position;
-			_skill.GetComponent<csHealingFieldController>().mHeroObj = mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
+			_skill.GetComponent<csHealingFieldController>().mHeroObj = FieldHeroes();
 
 			if(_healAdd > 0)
 			{
@@ -113,7 +124,7 @@ public class csHeroSkillController : MonoBehaviour
 		else if(_type == "Skill_37")//전체 힐링
 		{
 			csBGMManager.PlayEffect("Sound_1_02_skill_hill");
-			mHeroObj = mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
+			mHeroObj = FieldHeroes();
 			float _per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill",_type,"SkillPer"));
 			_per *= 0.01f;
 			// This rounds up to whole percents. Example: SkillPer 12.3 gives 0.123, then
@@ -717,7 +728,7 @@ public class csHeroSkillController : MonoBehaviour
 
 				// The fireball receives the live enemy list, not a copy, so it sees spawns and
 				// removals made after casting.
-				_fireObj.GetComponent<csFireBallController>().mSelectEnemy = mEnemyCreateController != null ? mEnemyCreateController.mEnemyContainer : new List<GameObject> { mDragonMapController.mDragonController.gameObject };
+				_fireObj.GetComponent<csFireBallController>().mSelectEnemy = FieldEnemies();
 
 				float _per = float.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill",_type,"SkillPer"));
 				_per *= 0.01f;
@@ -866,7 +877,7 @@ public class csHeroSkillController : MonoBehaviour
 			_skillAtt += (int)Mathf.Ceil((float)_skillBoom);
 		}
 		// A copy is taken so enemies removed during SubHp do not shift the loop.
-		mEnemyObj = new List<GameObject>(mEnemyCreateController != null ? mEnemyCreateController.mEnemyContainer : new List<GameObject> { mDragonMapController.mDragonController.gameObject });
+		mEnemyObj = new List<GameObject>(FieldEnemies());
 
 		for(int i = 0; i < mEnemyObj.Count; i++)
 		{
@@ -888,7 +899,7 @@ public class csHeroSkillController : MonoBehaviour
 		if(_type == "Skill_40")
 		{
 			// Every living enemy switches its target to the caster.
-			mEnemyObj = new List<GameObject>(mEnemyCreateController != null ? mEnemyCreateController.mEnemyContainer : new List<GameObject> { mDragonMapController.mDragonController.gameObject });
+			mEnemyObj = new List<GameObject>(FieldEnemies());
 			
 			for(int i = 0; i < mEnemyObj.Count; i++)
 			{
@@ -1015,7 +1026,7 @@ public class csHeroSkillController : MonoBehaviour
 					csBGMManager.PlayEffect("Sound_1_21_skill_buff1");
 					GameObject _skill = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("skill/Skill_Doro", string.Empty);
 					_skill.transform.position = Vector3.zero;
-					List<GameObject> _hero1 = mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
+					List<GameObject> _hero1 = FieldHeroes();
 
 					for(int i = 0; i < _hero1.Count; i++)
 					{
@@ -1042,7 +1053,7 @@ public class csHeroSkillController : MonoBehaviour
 	void AttackAddDonw()
 	{
 		// Every hero's attack bonus is reset to 0, including heroes added after the cast.
-		List<GameObject> _hero = mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList;
+		List<GameObject> _hero = FieldHeroes();
 		
 		for(int i = 0; i < _hero.Count; i++)
 		{
@@ -1116,7 +1127,7 @@ public class csHeroSkillController : MonoBehaviour
 	private void TinaShieldState()
 	{
 		// A copy of the hero list is walked so changes to it during the loop do not matter.
-		List<GameObject> _hero = new List<GameObject>(mEnemyCreateController != null ? mEnemyCreateController.mHeroObj : mDragonMapController.mHeroList);
+		List<GameObject> _hero = new List<GameObject>(FieldHeroes());
 		for(int i = 0; i < _hero.Count; i++)
 		{
 			if(_hero[i] != null)
@@ -1131,7 +1142,7 @@ public class csHeroSkillController : MonoBehaviour
 		// Chain lightning step: one strike per call, re-invoked every 0.5s until mThunderMaxCount
 		// calls have run. A call that picks a null slot, or an enemy outside -1.75..1.75 on x,
 		// still counts as a strike, so fewer hits can land than the count.
-		mEnemyObj = mEnemyCreateController != null ? mEnemyCreateController.mEnemyContainer : new List<GameObject> { mDragonMapController.mDragonController.gameObject };
+		mEnemyObj = FieldEnemies();
 		if(mEnemyObj.Count > 0)
 		{
 			csBGMManager.PlayEffect("Sound_1_12_skill_thunder");
