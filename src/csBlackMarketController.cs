@@ -448,7 +448,6 @@ public class csBlackMarketController : csEventReceiver {
             // Not owned yet, so a fresh level-1 record is built from the hero XML. The XML must
             // contain AttackType, AttackCount, MaxHp, DieTime and Class, or the indexer throws.
             if (state == -1) {
-                csCashItemInfoManager.GetInstance().SubItemCount("CurrentRainBow", 200.ToString());
                 RefreshCharge();
                 Dictionary<string, string> data
                     = new Dictionary<string, string>();
@@ -548,7 +547,6 @@ public class csBlackMarketController : csEventReceiver {
                 // Once the owned count reaches the total still needed, no further copies are
                 // accepted and the purchase fails.
                 if (needCount > count) {
-                    csCashItemInfoManager.GetInstance().SubItemCount("CurrentRainBow", 200.ToString());
                     count++;
                     if (isPopupHouseHero) {
                         csPlayerInfoManager.GetInstance().SetHousePopupInfo(state, "HeroCount", count.ToString());
@@ -633,7 +631,6 @@ public class csBlackMarketController : csEventReceiver {
                     }
                 }
                 if (needCount > count) {
-                    csCashItemInfoManager.GetInstance().SubItemCount("CurrentRainBow", 200.ToString());
                     count++;
                     // The store is chosen in the same order as the reads above, so the count goes
                     // back where it came from.
