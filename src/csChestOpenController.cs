@@ -611,7 +611,17 @@ public class csChestOpenController : csEventReceiver
 
 			if (mShowItemIndex == mShowList.Count)
 			{
+				mNextButton.gameObject.SetActive(false);
 				mYesObj.gameObject.SetActive(true);
+
+				if (mMainController.mItemButtonController != null)
+				{
+					mMainController.mItemButtonController.RefreshList();
+				}
+				if (mMainController.mPopupController.mAddBoxPopupController != null)
+				{
+					mMainController.mPopupController.mAddBoxPopupController.RefreshList();
+				}
 			}
 		}
 		else
