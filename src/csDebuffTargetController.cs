@@ -128,7 +128,7 @@ public class csDebuffTargetController : MonoBehaviour {
                 mDebuffClass[2] = mDebuffClass[3];
                 mDebuffClass[3] = _class;
 
-                return 4;
+                return 3;
             }
 		}
 	
