@@ -164,9 +164,11 @@ public class csEnemyBase : MonoBehaviour {
 				// it. The controller passes true, so the report does not loop back.
 				mMainController.EnemyDie(this.gameObject);
 			}
-			// Every ordinary death clears the map 7 silence flag, whichever enemy cast it.
-			csPlayerSecure.GetInstance().SetString("Boss_Skill_7", "N");
-			mMainController.mEnemyCreateController.BossSkillSilenceEnd();
+			// A boss death clears the map 7 silence flag that the boss cast.
+			if (mIsBoss) {
+				csPlayerSecure.GetInstance().SetString("Boss_Skill_7", "N");
+				mMainController.mEnemyCreateController.BossSkillSilenceEnd();
+			}
 		} else if (mIsCastle) {
 			mDieState = true;
 			mMainController.EnemyDie(this.gameObject);
