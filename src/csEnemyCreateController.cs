@@ -628,7 +628,7 @@ public class csEnemyCreateController : csEventReceiver
         // stages. Dungeon maps skip both and spawn every second.
         float tTemp = 3.0f;
 
-        if (mMapNumber != 7)
+        if (mMapNumber != 7 && mMapNumber != 8)
         {
             int tTemp2 = mStageNumber;
 
@@ -3494,6 +3494,7 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = mStageNumber - 1;
                     mMagicDamageDown = 0;
+                    mEnemyDieMaxCount = 10;
                 }
                 else if (mMapNumber == 2)
                 {
@@ -3502,6 +3503,7 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = mStageNumber - 1;
                     mMagicDamageDown = mStageNumber - 1;
+                    mEnemyDieMaxCount = 14;
                 }
                 else if (mMapNumber == 3)
                 {
@@ -3510,6 +3512,7 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = 0;
                     mMagicDamageDown = (mStageNumber - 1) * 2;
+                    mEnemyDieMaxCount = 18;
                 }
                 else if (mMapNumber == 4)
                 {
@@ -3518,6 +3521,7 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = (mStageNumber - 1) * 2;
                     mMagicDamageDown = 0;
+                    mEnemyDieMaxCount = 22;
                 }
                 else if (mMapNumber == 5)
                 {
@@ -3526,6 +3530,7 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = (mStageNumber - 1) * 3;
                     mMagicDamageDown = 0;
+                    mEnemyDieMaxCount = 26;
                 }
                 else if (mMapNumber == 6)
                 {
@@ -3534,6 +3539,7 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = (mStageNumber - 1) * 3;
                     mMagicDamageDown = (mStageNumber - 1) * 3;
+                    mEnemyDieMaxCount = 30;
                 }
 
                 StageSetting();
@@ -3554,31 +3560,37 @@ public class csEnemyCreateController : csEventReceiver
             {
                 if (mMapNumber == 1)
                 {
-                    // Moving back does not reset mEnemyDieMaxCount before StageSetting adds the
-                    // stage bonus, so the target keeps its previous value as the base.
+                    // The kill target is reset to its base value here, as when moving forward,
+                    // before StageSetting adds the stage bonus.
                     mTempDamage -= 1;
+                    mEnemyDieMaxCount = 10;
                 }
                 else if (mMapNumber == 2)
                 {
                     mTempDamage -= 1;
                     mTempMagic -= 1;
+                    mEnemyDieMaxCount = 14;
                 }
                 else if (mMapNumber == 3)
                 {
                     mTempMagic -= 2;
+                    mEnemyDieMaxCount = 18;
                 }
                 else if (mMapNumber == 4)
                 {
                     mTempDamage -= 2;
+                    mEnemyDieMaxCount = 22;
                 }
                 else if (mMapNumber == 5)
                 {
                     mTempDamage -= 3;
+                    mEnemyDieMaxCount = 26;
                 }
                 else if (mMapNumber == 6)
                 {
                     mTempDamage -= 3;
                     mTempMagic -= 3;
+                    mEnemyDieMaxCount = 30;
                 }
 
                 mStageNumber--;
@@ -3602,6 +3614,7 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = mStageNumber - 1;
                         mMagicDamageDown = 0;
+                        mEnemyDieMaxCount = 10;
                     }
                     else if (mMapNumber == 2)
                     {
@@ -3610,6 +3623,7 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = mStageNumber - 1;
                         mMagicDamageDown = mStageNumber - 1;
+                        mEnemyDieMaxCount = 14;
                     }
                     else if (mMapNumber == 3)
                     {
@@ -3618,6 +3632,7 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = 0;
                         mMagicDamageDown = (mStageNumber - 1) * 2;
+                        mEnemyDieMaxCount = 18;
                     }
                     else if (mMapNumber == 4)
                     {
@@ -3626,6 +3641,7 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = (mStageNumber - 1) * 2;
                         mMagicDamageDown = 0;
+                        mEnemyDieMaxCount = 22;
                     }
                     else if (mMapNumber == 5)
                     {
@@ -3634,6 +3650,7 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = (mStageNumber - 1) * 3;
                         mMagicDamageDown = 0;
+                        mEnemyDieMaxCount = 26;
                     }
                     else if (mMapNumber == 6)
                     {
@@ -3642,6 +3659,7 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = (mStageNumber - 1) * 3;
                         mMagicDamageDown = (mStageNumber - 1) * 3;
+                        mEnemyDieMaxCount = 30;
                     }
 
                     StageSetting();
@@ -4241,7 +4259,7 @@ public class csEnemyCreateController : csEventReceiver
     /// </summary>
     public bool EnterDavilBattle(string _stage = "1", int _map = 7)
     {
-        if (mMapNumber != 12 && mMapNumber != 11 && mMapNumber != 8 && mMapNumber != 7)
+        if (mMapNumber != 20 && mMapNumber != 12 && mMapNumber != 11 && mMapNumber != 8 && mMapNumber != 7)
         {
             string tStory = csPlayerSecure.GetInstance().GetString("StoryState_" + (_map - 1).ToString());
 
