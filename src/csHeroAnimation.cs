@@ -150,6 +150,7 @@ public class csHeroAnimation : MonoBehaviour
 	
 	public void PlayIdel ()
 	{
+		mState = "Idle";
 		mAnimator.SetTrigger( "Idle" );
 	}
 
