@@ -572,7 +572,7 @@ public class csHeroArrowController : csHeroBase {
 			int _additionalAttackValue = AddDamage ();
 
 			csBGMManager.PlayEffect("Sound_2_03_attack_magic");
-			csEnemyBase _enemy = mSelectEnemy.GetComponent<csEnemyBase> ();
+			csEnemyBase _enemy = mSelectEnemy != null ? mSelectEnemy.GetComponent<csEnemyBase> () : null;
 			if (_isCriMessage == true) {
 				GameObject attackEffCriObj = csGameObjectManager.GetInstance().GetGameObjectFromPrefabString("etc/DefaultAttackEffectCri",string.Empty);
 				attackEffCriObj.transform.position = base.transform.position;
@@ -599,8 +599,10 @@ public class csHeroArrowController : csHeroBase {
 					}				
 
 			} else {
-				// Uses the component read before the hit, which needs mSelectEnemy set on entry.
-				_enemy.SubHp (_attackValue, base.gameObject, false, _isCriMessage, false, 0f, false, _additionalAttackValue, mEnemyResistDown);
+				// Uses the component read before the hit, which is only set when mSelectEnemy was set on entry.
+				if (_enemy != null) {
+					_enemy.SubHp (_attackValue, base.gameObject, false, _isCriMessage, false, 0f, false, _additionalAttackValue, mEnemyResistDown);
+				}
 			}
 
 			if (mSelectEnemy != null) {
