@@ -145,11 +145,12 @@ public class csHeroBase : csEventReceiver
     /// </summary>
     private float mCurrentHpValue = 0f;
     public bool mSpeedUpState = false;
+    private float mSpeedUpDivisor = 2f;
     
     /// <summary>
     /// Pass true to halve both attack-speed intervals, or to divide them by 1.5 on a devil stage.
-    /// Pass false to double them back. Calls must alternate true then false. Two true calls in a
-    /// row compound the change.
+    /// Pass false to multiply them back by the same divisor. Calls must alternate true then false.
+    /// Two true calls in a row compound the change.
     /// </summary>
     public void RefreshSpeedUp(bool _state = false)
     {
@@ -157,14 +158,15 @@ public class csHeroBase : csEventReceiver
         {
             mSpeedUpState = true;
             mAnimation.mAnimator.speed = 2f;
+            mSpeedUpDivisor = 2f;
 
             if (mMainController.mEnemyCreateController != null)
             {
                 if (mMainController.mEnemyCreateController.mIsDavilStage)
                 {
-                    // Only 1.5x on a devil stage. Because the false branch always multiplies by 2,
-                    // turning speed-up off after a devil-stage on leaves the intervals 4/3 larger
-                    // than they started, e.g. 1.0 / 1.5 * 2 = 1.333.
+                    // Only 1.5x on a devil stage. The false branch multiplies back by the same
+                    // divisor, so the intervals return to where they started.
+                    mSpeedUpDivisor = 1.5f;
                     mAttackSpeed /= 1.5f;
                     mItemAttackSpeed /= 1.5f;
                 }
@@ -186,9 +188,9 @@ public class csHeroBase : csEventReceiver
             mSpeedUpState = false;
             mAnimation.mAnimator.speed = 1f;
 
-            // The reverse always doubles, whichever divisor the speed-up used.
-            mAttackSpeed *= 2f;
-            mItemAttackSpeed *= 2f;
+            // The reverse multiplies by the divisor the speed-up used.
+            mAttackSpeed *= mSpeedUpDivisor;
+            mItemAttackSpeed *= mSpeedUpDivisor;
         }
     }
 
