@@ -462,7 +462,9 @@ public class csHeroButtonDragDrop : csEventReceiver
 					
 					mBattleState = false;
 					
-					Invoke("RefreshBattleReady", 1.0f);
+					if (!IsInvoking ("RefreshBattleReady")) {
+						Invoke("RefreshBattleReady", 1.0f);
+					}
 				}
 				else
 				{
