@@ -13,6 +13,7 @@ public class csHeroEnemySkillController : MonoBehaviour {
 
     private int mShieldTime;
     private GameObject mAngelShieldObj;
+    private Queue<GameObject> mAngelShieldQueue = new Queue<GameObject>();
 
     private int mThunderCount;
     private int mThunderMaxCount;
@@ -879,14 +880,16 @@ public class csHeroEnemySkillController : MonoBehaviour {
 
             // SkillTime is read as whole seconds.
             int time = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill", _type, "SkillTime"));
-            // Each cast queues its own AngelShieldEnd, and each one destroys whatever
-            // mAngelShieldObj holds at that moment.
+            // Each cast queues its own AngelShieldEnd, and each one destroys the shield that
+            // was current for its own cast, oldest first.
+            mAngelShieldQueue.Enqueue(_heroBase.mAngelShieldObj);
             Invoke("AngelShieldEnd", time);
         }
     }
     void AngelShieldEnd()
     {
-        Destroy(mAngelShieldObj);
+        if (mAngelShieldQueue.Count > 0)
+            Destroy(mAngelShieldQueue.Dequeue());
     }
 
 

@@ -10,6 +10,7 @@ public class csHeroSkillController : MonoBehaviour
 
 	private int mShieldTime = 0;
 	private GameObject mAngelShieldObj;
+	private Queue<GameObject> mAngelShieldQueue = new Queue<GameObject>();
 
 	List<GameObject> mShieldObj = new List<GameObject>();
 
@@ -934,14 +935,16 @@ public class csHeroSkillController : MonoBehaviour
 			_per = Mathf.Ceil(_per/0.01f) * 0.01f;
 			_heroBase.mAngelValue = _per;
 			int _time = int.Parse(csGameInfoController.GetInstance().GetItemXmlInfo("Skill",_type,"SkillTime"));
-			// Each cast adds its own invoke. AngelShieldEnd destroys only the most recent shield
-			// stored in mAngelShieldObj, and _heroBase.mAngelShieldObj is not reset here.
+			// Each cast adds its own invoke, and each one destroys the shield that was current for
+			// its own cast, oldest first.
+			mAngelShieldQueue.Enqueue(_heroBase.mAngelShieldObj);
 			Invoke("AngelShieldEnd",_time);
 		}
 	}
 	private void AngelShieldEnd()
 	{
-		Destroy(mAngelShieldObj);
+		if(mAngelShieldQueue.Count > 0)
+			Destroy(mAngelShieldQueue.Dequeue());
 	}
 	///////////////////////////////////////////////////////////////////////////path ect
 	public void ActionSkillEtc(string _type, int _att,  GameObject _hero, bool _cri, GameObject _target, int _plus = 0)
