@@ -117,6 +117,8 @@ public class csHeroEventPopupController : MonoBehaviour
 		HeroBookController.ShowMaxHeroBookInfo(EventHeroKey, string.Empty);
 
 		ButtonActionClose();
+		// The book panel stays open, so the popup state stays set.
+		mMainController.mPopupState = true;
 	}
 
 	/// <summary>
