@@ -312,9 +312,9 @@ public class csHeroGoldController : csHeroBase
 						RaycastHit2D raycastHit2D2 = Physics2D.Raycast(ray2.origin, ray2.direction);
 						if (raycastHit2D2.collider != null)
 						{
-							// On release any enemy-tagged collider is accepted, while during the
-							// move only ore is highlighted.
-							if (raycastHit2D2.collider.gameObject.tag == "enemy")
+							// On release, as during the move, only an enemy-tagged ore is
+							// accepted.
+							if (raycastHit2D2.collider.gameObject.tag == "enemy" && raycastHit2D2.collider.gameObject.GetComponent<csEnemyBase>().mIsOre)
 							{
 								this.mDragArrowController.ChangeArrow(true);
 								this.mSelectEnemy = raycastHit2D2.collider.gameObject;
