@@ -99,6 +99,7 @@ public class csHeroHouseList : csEventReceiver
 
             mCloseObj.SetActive(false);
             mOpenObj.SetActive(true);
+            mHeroObj.SetActive(true);
             mHeroSprite.spriteName=heroXml["Icon"];
             int maxLevel = int.Parse(heroXml["MaxLevel"]);
             // The class cash item raises the level cap, e.g. MaxLevel 30 plus 5 shows "Lv. 12/35".
