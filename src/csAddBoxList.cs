@@ -301,8 +301,11 @@ public class csAddBoxList : csEventReceiver
 				}
 				else
 				{
-					csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem",tmpGemUsePrice.ToString(),false);
-					this.mMainController.RefreshCharge();
+					if(CheckItemCount() && CheckNetwork() && mState != "Open")
+					{
+						csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem",tmpGemUsePrice.ToString(),false);
+						this.mMainController.RefreshCharge();
+					}
 					RealBoxOpen();
 				}
 			}

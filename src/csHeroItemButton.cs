@@ -492,8 +492,11 @@ public class csHeroItemButton : csEventReceiver
             }
             else
             {
-                csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem", mTempPrice.ToString(), false);
-                mMainController.RefreshCharge();
+                if(CheckNetwork() == true && mState != "Open")
+                {
+                    csCashItemInfoManager.GetInstance().SubItemCount("CurrentGem", mTempPrice.ToString(), false);
+                    mMainController.RefreshCharge();
+                }
                 RealBoxOpen();
             }
         }
