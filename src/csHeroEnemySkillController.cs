@@ -281,6 +281,7 @@ public class csHeroEnemySkillController : MonoBehaviour {
                 }
                 swordAura.mAtt = att;
                 swordAura.mIsPlay = true;
+                swordAura.mCri = _cri;
             }
             else if (_type == "Skill_9")
             {
@@ -326,8 +327,6 @@ public class csHeroEnemySkillController : MonoBehaviour {
                 }
                 swordAura.mAtt = att;
                 swordAura.mIsPlay = true;
-                // Skill_8 never sets mCri, so the sword aura keeps whatever value the prefab
-                // carries.
                 swordAura.mCri = _cri;
             }
             else if (_type == "Skill_10")

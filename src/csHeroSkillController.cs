@@ -309,6 +309,7 @@ public class csHeroSkillController : MonoBehaviour
 				_swordController.mAtt = _skillAtt;
 
 				_swordController.mIsPlay = true;
+				_swordController.mCri = _cri;
 
 			}
 			else if(_type == "Skill_9")
