@@ -195,6 +195,9 @@ public class csHeroStatusOpen : csEventReceiver {
 		// The price is 100 plus 100 per boost for the first 9, 200 per boost for boosts 10 to 19,
 		// and 500 per boost after that. At 0 boosts it costs 100, at 15 it costs 2200, and at 25
 		// it costs 6000.
+		if(mHeroInfo.ContainsKey("StatusCount")){
+			_addStatusCount = int.Parse(mHeroInfo["StatusCount"]);
+		}
 		int _addUnit = 100;
 		mStatusOpenPrice = 100;
 
