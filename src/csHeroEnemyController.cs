@@ -405,7 +405,7 @@ public class csHeroEnemyController : csHeroBase
 								float hp = (float)currHp / (float)maxHp;
 								float hp2 = (float)currHp2 / (float)marxHp2;
 
-								if( hp < hp2 )
+								if( ( hp < hp2 || IsHealTarget( heroList[index] ) == false ) && IsHealTarget( heroList[i] ) == true )
 								{
 									index = i;
 								}
@@ -430,7 +430,7 @@ public class csHeroEnemyController : csHeroBase
 								float hp = (float)currHp / (float)maxHp;
 								float hp2 = (float)currHp2 / (float)marxHp2;
 
-								if( hp < hp2 )
+								if( ( hp < hp2 || IsHealTarget( heroList[index] ) == false ) && IsHealTarget( heroList[i] ) == true )
 								{
 									index = i;
 								}
@@ -627,7 +627,7 @@ public class csHeroEnemyController : csHeroBase
 								float hp = (float)currHp / (float)maxHp;
 								float hp2 = (float)currHp2 / (float)marxHp2;
 
-								if( hp < hp2 )
+								if( ( hp < hp2 || IsHealTarget( heroList[index] ) == false ) && IsHealTarget( heroList[i] ) == true )
 								{
 									index = i;
 								}
@@ -652,7 +652,7 @@ public class csHeroEnemyController : csHeroBase
 								float hp = (float)currHp / (float)maxHp;
 								float hp2 = (float)currHp2 / (float)marxHp2;
 
-								if( hp < hp2 )
+								if( ( hp < hp2 || IsHealTarget( heroList[index] ) == false ) && IsHealTarget( heroList[i] ) == true )
 								{
 									index = i;
 								}
@@ -819,7 +819,7 @@ public class csHeroEnemyController : csHeroBase
 
 				for( int i = 0; i < EnemyObjList.Count; ++i )
 				{
-					if( EnemyObjList[i] != null )
+					if( EnemyObjList[i] != null && EnemyObjList[i].tag == "hero" )
 					{
 						if( mSelectEnemy != null )
 						{
@@ -987,6 +987,11 @@ public class csHeroEnemyController : csHeroBase
 				}
 			}
 		}
+	}
+
+	private bool IsHealTarget( GameObject _obj )
+	{
+		return _obj.tag == "enemy" && _obj.GetComponent<csHeroBase>().mDie == false;
 	}
 
 	void AttackEndFindTarget()

@@ -391,7 +391,7 @@ public class csHeroWantedController : csHeroBase
 								int _hp2 = _list[_clickIndex].GetComponent<csHeroBase>().mCurrHp;
 								float _per = (float)_hp / (float)_maxHp;
 								float _per2 = (float)_hp2 / (float)_maxHp2;
-								if(_per < _per2)
+								if((_per < _per2 || IsHealTarget(_list[_clickIndex]) == false) && IsHealTarget(_list[i]) == true)
 								{
 									_clickIndex = i;
 								}
@@ -410,7 +410,7 @@ public class csHeroWantedController : csHeroBase
 								int _hp2 = _list[_clickIndex].GetComponent<csHeroBase>().mCurrHp;
 								float _per = (float)_hp / (float)_maxHp;
 								float _per2 = (float)_hp2 / (float)_maxHp2;
-								if(_per < _per2)
+								if((_per < _per2 || IsHealTarget(_list[_clickIndex]) == false) && IsHealTarget(_list[i]) == true)
 								{
 									_clickIndex = i;
 								}
@@ -578,7 +578,7 @@ public class csHeroWantedController : csHeroBase
 								int _hp2 = _list[_clickIndex].GetComponent<csHeroBase>().mCurrHp;
 								float _per = (float)_hp / (float)_maxHp;
 								float _per2 = (float)_hp2 / (float)_maxHp2;
-								if(_per < _per2)
+								if((_per < _per2 || IsHealTarget(_list[_clickIndex]) == false) && IsHealTarget(_list[i]) == true)
 								{
 									_clickIndex = i;
 								}
@@ -597,7 +597,7 @@ public class csHeroWantedController : csHeroBase
 								int _hp2 = _list[_clickIndex].GetComponent<csHeroBase>().mCurrHp;
 								float _per = (float)_hp / (float)_maxHp;
 								float _per2 = (float)_hp2 / (float)_maxHp2;
-								if(_per < _per2)
+								if((_per < _per2 || IsHealTarget(_list[_clickIndex]) == false) && IsHealTarget(_list[i]) == true)
 								{
 									_clickIndex = i;
 								}
@@ -743,13 +743,13 @@ public class csHeroWantedController : csHeroBase
 				mMainCam.gameObject.GetComponent<Animator>().SetTrigger("shake");
 			}
 			// With splash on, every unit within 0.3 of the target is hit, including the target
-			// itself. The hero list is not filtered by tag here.
+			// itself. Only units tagged enemy in the hero list are hit.
 			if(mSwordSplashDamage == true)
 			{
 				List<GameObject> _list = mMainController.mWantedController.mHeroObj;
 				for(int i = 0; i < _list.Count; i++)
 				{
-					if(_list[i] != null)
+					if(_list[i] != null && _list[i].tag == "enemy")
 					{
 						if(mSelectEnemy != null)
 						{
@@ -903,6 +903,11 @@ public class csHeroWantedController : csHeroBase
 				}
 			}
 		}
+	}
+
+	private bool IsHealTarget(GameObject _obj)
+	{
+		return _obj.tag != "enemy" && _obj.GetComponent<csHeroBase>().mDie == false;
 	}
 
 	void AttackEndFindTarget()
