@@ -6,6 +6,10 @@ public class csLocalizationManager : MonoBehaviour
 
     private csLocalizationManager()
     {
+    }
+
+    void Awake()
+    {
         Instantiate(Resources.Load("Texts/KO"));
     }
 
@@ -13,7 +17,7 @@ public class csLocalizationManager : MonoBehaviour
     {
         if (_instance == null)
         {
-            _instance = new csLocalizationManager();
+            _instance = new GameObject("csLocalizationManager").AddComponent<csLocalizationManager>();
         }
         return _instance;
     }
