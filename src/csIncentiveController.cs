@@ -300,7 +300,6 @@ public class csIncentiveController : csEventReceiver
                         {
                             // The displayed amount is the hero's BuyPrice from the table.
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_54", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             // Any type other than "Gem" is shown with the badge icon and text.
                             if (bt == "Gem")
                             {
@@ -339,7 +338,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_54", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);
@@ -461,7 +459,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_58", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);
@@ -497,7 +494,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_58", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);
@@ -548,7 +544,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_60", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);
@@ -584,7 +579,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_60", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);
@@ -643,7 +637,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_64", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);
@@ -682,7 +675,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_64", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);
@@ -868,7 +860,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_73", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);
@@ -907,7 +898,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_73", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);
@@ -960,7 +950,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_72", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);
@@ -999,7 +988,6 @@ public class csIncentiveController : csEventReceiver
                         else
                         {
                             string buyPrice = csPlayerInfoManager.GetInstance().GetXmlData("Hero", "Hero_72", "BuyPrice");
-                            csCashItemInfoManager.GetInstance().AddItemCount("Current" + bt, buyPrice, false);
                             if (bt == "Gem")
                             {
                                 popup.ShowPopup("Item", LO.UILabelString("Text_1_212"), "Ui_Icon_Shop_Dia_03", "Ui_Icon_Dia", buyPrice);

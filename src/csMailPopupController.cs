@@ -186,6 +186,15 @@ public class csMailPopupController : MonoBehaviour
 				mMaxpageIndex = 1;
 			}
 			
+			if(mPageIndex > mMaxpageIndex)
+			{
+				mPageIndex = mMaxpageIndex;
+			}
+			if(mMinPageIndex > mMaxpageIndex)
+			{
+				mMinPageIndex = mMaxpageIndex;
+			}
+			
 			// mMinPageIndex is the page number shown to the player. It is stepped together with
 			// mPageIndex by the page buttons.
 			mListLabel.text = mMinPageIndex.ToString() + " / " + mMaxpageIndex.ToString();
@@ -1120,7 +1129,6 @@ public class csMailPopupController : MonoBehaviour
 				else
 				{
 					string needDia = csPlayerInfoManager.GetInstance().GetXmlData("Hero", _key, "BuyPrice");
-					csCashItemInfoManager.GetInstance().AddItemCount("Current" + heroType, needDia, false);
 					mGetPopup.ShowGetPopup(heroType, needDia, mSelectMail["Desc"]);
 				}
 				
