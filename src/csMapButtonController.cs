@@ -393,10 +393,10 @@ public class csMapButtonController : csEventReceiver {
 	void MapMove() {
 		
 		csPlayerSecure.GetInstance().SetString("AgoMapNumber", "Number_" + (mCurrentMapIndex - 1).ToString());
-		if(mCurrentMapIndex != 7) {
+		if(mCurrentMapIndex != 7 && mCurrentMapIndex != 8) {
 			csPlayerSecure.GetInstance().SetString("MapState_" + (mCurrentMapIndex - 1).ToString(), "Wait");
 		}
-		else if(mCurrentMapIndex == 7) {
+		else if(mCurrentMapIndex == 7 || mCurrentMapIndex == 8) {
 			csPlayerSecure.GetInstance().SetString("MapState_" + (mCurrentMapIndex - 1).ToString(), "Ready");
 		}
 
