@@ -525,7 +525,7 @@ public class csIntroController : csEventReceiver
 
 		string NickName = csPlayerSecure.GetInstance().GetString("UserNickName");
 
-		if(NickName != string.Empty)
+		if(NickName != string.Empty && JsonTemp.GetField("status") != null)
 		{
 			string Status = JsonTemp.GetField("status").ToString();
 			Status = Status.Replace( "\"" , string.Empty );

@@ -59,7 +59,12 @@ public class csNickNameCreateController : MonoBehaviour {
 		
         JSONObject JsonTemp = new JSONObject(www.text);
         
-        string Status = JsonTemp.GetField("status").ToString();
+        JSONObject StatusObj = JsonTemp.GetField("status");
+        if(!string.IsNullOrEmpty(www.error) || StatusObj == null) {
+        	mExitObj.SetActive(true);
+        	yield break;
+        }
+        string Status = StatusObj.ToString();
         Status = Status.Replace("\"" , string.Empty);
         
         if(Status == "1") {
@@ -111,6 +116,11 @@ public class csNickNameCreateController : MonoBehaviour {
         
         JSONObject JsonTemp = new JSONObject(www.text);
 		Dictionary<string, string> Info = JsonTemp.ToDictionary();
+		if(!string.IsNullOrEmpty(www.error) || Info == null || !Info.ContainsKey("status")) {
+			mIdentifyState = false;
+			mNoticeLabel.text = "[FF5219FF]" + LO.UILabelString("Text_1_388");
+			yield break;
+		}
 		if(Info["status"] == "1") {
 			mIdentifyState = true;
 			

@@ -222,7 +222,7 @@ public class csRankPopupController : MonoBehaviour
 
 		mMyNickNameLabel.text = csPlayerSecure.GetInstance().GetString("UserNickName");
 
-		if(Info["status"] == "1")	// 확인 완료 
+		if(Info != null && Info["status"] == "1")	// 확인 완료 
 		{
 			mMyFloorLabel.text = Info["RANK_FLOOR"] + LO.UILabelString("Text_1_145");
 
@@ -260,7 +260,7 @@ public class csRankPopupController : MonoBehaviour
 			mMyPerLabel.text = "In Top" + Per.ToString() + "%";
 			mMyRankLabel.text = "[D1C49AFF]My Rank[-] [D4B542FF]" + Info["RANK_FLOOR"];
 		}
-		else if(Info["status"] == "2")			// Notupsert Data
+		else if(Info != null && Info["status"] == "2")			// Notupsert Data
 		{
 			mMyFloorLabel.text		= "-" + LO.UILabelString("Text_1_145");
 			mMyTimeLabel.text 		= "/ 00:00";		

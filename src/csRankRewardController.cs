@@ -29,7 +29,7 @@ public class csRankRewardController : MonoBehaviour {
 		WWW www = new WWW("http://rank-api.example/rank/pastRank?userId="+csStringUtill.GetUniqueKeyCloud());
 		yield return www;
 		JSONObject JsonTemp = new JSONObject(www.text);
-		string Status = JsonTemp.GetField("status").ToString();
+		string Status = JsonTemp.GetField("status") == null ? "-1" : JsonTemp.GetField("status").ToString();
 		Status = Status.Replace("\"", string.Empty);
 		if(Status == "1"){
 			// state -> N
