@@ -1048,6 +1048,10 @@ public class csOptionPopupSetting : csEventReceiver
 			this.mCouponMsgLabel.text = LO.UILabelString("Text_1_155");
 		}
 		this.mMainController.RefreshCharge();
+		if (_type != "AutoBoxOpen_Coupon")
+		{
+			return;
+		}
 		if (this.mCouponType == "Single")
 		{
 			base.StartCoroutine("CouponStateFromServer");
