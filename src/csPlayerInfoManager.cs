@@ -727,10 +727,10 @@ public class csPlayerInfoManager : MonoBehaviour
 		{
 			mHeroInfoContainer.Sort(delegate(Dictionary<string, string> _list1, Dictionary<string, string> _list2)
 	            {
-				// Levels are stored as strings, so this is an ordinal text comparison: "10" sorts
-				// before "9". List.Sort is also unstable, so heroes with equal levels may swap
+				// Levels are stored as strings, so they are parsed and compared as numbers: "9" sorts
+				// before "10". List.Sort is also unstable, so heroes with equal levels may swap
 				// places. Only the hero list is sorted, and the new order is not saved here.
-				return _list1["Level"].CompareTo(_list2["Level"]);
+				return int.Parse(_list1["Level"]).CompareTo(int.Parse(_list2["Level"]));
 			}
 			);
 			
