@@ -471,9 +471,9 @@ public class csShopChestBaseController : csEventReceiver
             if (_secStr.Length == 1) _secStr = "0" + _secStr;
 
             mFreeBoxTime.text = "0" + _hour.ToString() + ":" + _minStr + ":" + _secStr;
-            // _currentTime has already lost its whole hours here, so the bar shows only the
-            // leftover minutes and seconds; 7h 30m left shows 1800/28800, not 27000/28800.
-            mFreeBoxTimeProgress.value = (float)_currentTime / (float)mMaxTime;
+            // _currentTime has already lost its whole hours here, so the bar is worked from the
+            // full remaining time; 7h 30m left shows 27000/28800.
+            mFreeBoxTimeProgress.value = (float)(mMaxTime - _iIngTime) / (float)mMaxTime;
         }
         else
         {
