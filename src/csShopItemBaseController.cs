@@ -77,9 +77,8 @@ public class csShopItemBaseController : csEventReceiver {
         mDieValueLabel.text = "( " + _dieValue.ToString() + "% )";
 
 
-        // The price shown is 200 + 50 per level, but the honor charged in Listener is 20 + 50 per
-        // level, so the label and the charge differ.
-        int _tempDieValue = 200;
+        // The price shown is 20 + 50 per level and matches the honor charged in Listener.
+        int _tempDieValue = 20;
         _tempDieValue += (50 * int.Parse(_dieLevel));
 
         // The cap is found by comparing the level string to "10", so a stored value like "010"
@@ -104,7 +103,7 @@ public class csShopItemBaseController : csEventReceiver {
         mHpLevelLabel.text = "Lv." + _dieLevel;
         mHpValueLabel.text = "( " + _dieValue.ToString() + "% )";
 
-        _tempDieValue = 100;
+        _tempDieValue = 20;
         _tempDieValue += (50 * int.Parse(_dieLevel));
 
         if (_dieLevel != "10")
