@@ -21,7 +21,7 @@ public class csSolrofenFacebookManager : MonoBehaviour
 
     static public csSolrofenFacebookManager GetInstance()
     {
-        if (_instance == null)
+        if ((object)_instance == null)
         {
             _instance = new csSolrofenFacebookManager();
         }
