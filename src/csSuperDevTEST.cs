@@ -15,9 +15,9 @@ public class csSuperDevTEST : MonoBehaviour
 	
 	void Update() 
 	{
-		// Removing from the dictionary while iterating its keys throws once any timer expires;
+		// Iterate over a copy of the keys, since entries are removed or written back in the loop;
 		// writing back a value also changes the collection.
-		foreach(string tKey in container.Keys)
+		foreach(string tKey in new List<string>(container.Keys))
 		{
 			float tFloat = container[tKey];
 			tFloat -= Time.deltaTime;
