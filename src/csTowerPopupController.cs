@@ -157,7 +157,7 @@ public class csTowerPopupController : csEventReceiver {
 		float MaxFHp = float.Parse(xmlInfo["Hp"]);
 		mHpProgresBar.value = CurrentFHp/MaxFHp;
 		
-		string EnterCountValue = csPlayerSecure.GetInstance().GetString("WaveEnterCount");
+		string EnterCountValue = csPlayerSecure.GetInstance().GetString(mTreeState ? "TreeEnterCount" : "WaveEnterCount");
 		EnterCountValue = EnterCountValue.Replace("Count_", string.Empty);
 		if(EnterCountValue == string.Empty){
 			EnterCountValue = "3";
