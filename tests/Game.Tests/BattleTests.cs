@@ -119,6 +119,14 @@ public class BattleTests
 		Assert.Equal("초원 1 - 2", ec.mStageLabel.text);
 		GameWorld.Tap("csEnemyCreateController", "ButtonActionPrevStage");
 		Assert.Equal("Number_1", Get("StageNumber"));
+		for (int i = 1; i <= 5; i++)
+		{
+			csPlayerSecure.GetInstance().SetString("Map_1_" + i + "_State", "Y");
+			GameWorld.Tap("csEnemyCreateController", "ButtonActionNextStage");
+		}
+		Assert.Equal(15, ec.mEnemyDieMaxCount);	// stage 6: the base 10 and 5 for each full 5 stages
+		GameWorld.Tap("csEnemyCreateController", "ButtonActionPrevStage");
+		Assert.Equal(15, ec.mEnemyDieMaxCount);	// stage 5, the same target as going forward
 		// Closing the clear panel asks for a review once; then the cleared map's button leads on to map 2 through its story.
 		GameWorld.Tap("csMapClearController", "ButtonActionClose");
 		GameWorld.Tap("csReviewPopupController", "ButtonActionNo");

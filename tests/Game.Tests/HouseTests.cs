@@ -289,6 +289,22 @@ public class HouseTests
 	}
 
 	[Fact]
+	public void BlackMarket_HeroDealCostsItsPriceOnce()
+	{
+		using var w = new GameWorld(_server: true);
+		var main = House(w);
+		main.ButtonActionBlackMarket();
+		EngineHost.Step();
+		S.SetString("Black_Box_Type_0", "Hero");
+		S.SetString("BlackMarket_Slot_0", "N");
+		Cash.SetItemCount("CurrentRainBow", "1000");
+		GameWorld.Tap("csBlackMarketController", "Listener", "ButtonActionListener", "RESULT=0");
+		Yes();
+		Assert.NotEqual(-1, csPlayerInfoManager.GetInstance().HaveHeroState("Hero_72"));
+		Assert.Equal("200", Count("CurrentRainBow"));	// the deal's 800, not 200 more
+	}
+
+	[Fact]
 	public void BattleGoldCap_OpensItemDevelopInTheHouse()
 	{
 		using var w = new GameWorld(_server: true);
@@ -535,6 +551,8 @@ public class HouseTests
 		up.Listener("ButtonActionListener", R("GoldMinePlus"));
 		Assert.Equal("0", Count("CurrentGem"));
 		Assert.Equal("1", Count("GoldMineGoldPlusLevel"));
+		Assert.Equal("20", up.mDiePriceLabel.text);	// the honor that the upgrades charge
+		Assert.Equal("20", up.mHpPriceLabel.text);
 		Cash.SetItemCount("CurrentHonor", "19");
 		up.Listener("ButtonActionListener", R("DieTimeAdd"));
 		Assert.Equal(LO.UILabelString("Text_1_128"), Message());

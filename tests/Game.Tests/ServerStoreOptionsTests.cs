@@ -89,6 +89,27 @@ public class ServerStoreOptionsTests
 	}
 
 	[Fact]
+	public void MailBox_HeroCardForAFullRostersMaxedHeroPaysItsPriceOnce()
+	{
+		using var w = new GameWorld(_server: true);
+		var main = House(w);
+		csPlayerInfoManager heroes = csPlayerInfoManager.GetInstance();
+		string key = heroes.GetHeroInfo(0, "Key");
+		heroes.SetHeroInfo(0, "HeroUpGradeCount", heroes.GetXmlData("Hero", key, "GradeMax"));	// no copy needed any more
+		while (heroes.GetHeroCount() < 12)
+			heroes.AddHeroInfoDic(new Dictionary<string, string>(heroes.GetHeroInfo(0)));
+		Data(w, "mails", "[{\"pid\":21,\"title\":\"Hero\",\"message\":\"card\",\"item\":\"Hero\",\"desc\":\"" + key + "\",\"count\":\"1\"}]");
+		string type = heroes.GetXmlData("Hero", key, "BuyPriceType") == "ZEM" ? "CurrentGem" : "CurrentHonor";
+		string before = Count(type);
+		main.ButtonActionMailBox();
+		csMailPopupController box = main.mPopupController.mMailController;
+		Assert.True(Wait(() => box.mMailDataContailner.Count > 0));
+		box.mListObj[0].GetComponent<csMailList>().ButtonActilRead();
+		box.ButtonActionGetItem();
+		Assert.Equal(Plus(before, int.Parse(heroes.GetXmlData("Hero", key, "BuyPrice"))), Count(type));
+	}
+
+	[Fact]
 	public void Ranking_ShowsOwnRankAndTopFive_PastRanksArriveAsRewardMails()
 	{
 		using var w = new GameWorld(_server: true);
@@ -252,7 +273,8 @@ public class ServerStoreOptionsTests
 		var main = House(w);
 		Data(w, "coupons", "[{\"number\":\"GEMS100\",\"type\":\"ALL\",\"rewardType\":\"Gem\",\"rewardValue\":\"100\"}," +
 			"{\"number\":\"HONOR5\",\"type\":\"ONE\",\"rewardType\":\"Honor\",\"rewardValue\":\"5\"}," +
-			"{\"number\":\"OLD\",\"type\":\"ALL\",\"rewardType\":\"Gem\",\"rewardValue\":\"1\",\"expires\":\"2000-01-01\"}]");
+			"{\"number\":\"OLD\",\"type\":\"ALL\",\"rewardType\":\"Gem\",\"rewardValue\":\"1\",\"expires\":\"2000-01-01\"}," +
+			"{\"number\":\"SWORD\",\"type\":\"ALL\",\"rewardType\":\"Item\",\"rewardDesc\":\"Item_Type_01\"}]");
 		Data(w, "targetMails", "[{\"number\":\"R1\",\"type\":\"ONE\",\"rewardType\":\"Gem\",\"rewardValue\":\"30\",\"targetUser\":\"" + csStringUtill.GetUniqueKeyCloud() + "\"}]");
 		main.ButtonActionShowOptionPopup();
 		csOptionPopupSetting opt = main.mPopupController.mOptionPopupController;
@@ -276,6 +298,11 @@ public class ServerStoreOptionsTests
 		Assert.Equal(LO.UILabelString("Text_1_346"), Coupon("NOSUCH"));
 		Assert.Equal(LO.UILabelString("Text_1_346"), Coupon(""));
 		Assert.Equal(LO.UILabelString("Text_1_347"), Coupon("OLD"));
+		string slots = S.GetString("OpenHeroItemButtonSlotCount");
+		S.SetString("OpenHeroItemButtonSlotCount", "Count_0");
+		Assert.Equal(LO.UILabelString("Text_1_122"), Coupon("SWORD"));	// no free slot: the coupon is kept
+		S.SetString("OpenHeroItemButtonSlotCount", slots);
+		Assert.Equal(LO.UILabelString("Text_1_155"), Coupon("SWORD"));
 
 		opt.mCouponMsgLabel.text = "";
 		opt.ButtonactionRestored();
