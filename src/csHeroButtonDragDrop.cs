@@ -351,11 +351,11 @@ public class csHeroButtonDragDrop : csEventReceiver
 			if (_add_value > 0) {
 				_add_value *= 0.1f;
 
-				float _twist = _level_up_value * _add_value;
+				float _level_up_add = _level_up_value * _add_value;
 
-				_twist = Mathf.Ceil (_twist);
+				_level_up_add = Mathf.Ceil (_level_up_add);
 
-				_level_up_value += (int)_twist;
+				_level_up_value += (int)_level_up_add;
 			}
 
 			int _current_level = int.Parse (mHeroInfo ["Level"]);

@@ -775,7 +775,7 @@ public class csHeroEnemyController : csHeroBase
 
 		int bloodAdd = AddDamage();
 
-		bool cc = false;
+		bool stun = false;
 		//스턴부여
 		if( mStunPerAdd > 0 )
 		{
@@ -784,7 +784,7 @@ public class csHeroEnemyController : csHeroBase
 			float per = UnityEngine.Random.Range( 0, 100 );
 			if( per <= mStunPerAdd )
 			{
-				cc = true;
+				stun = true;
 			}
 		}
 

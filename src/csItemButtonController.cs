@@ -31,8 +31,8 @@ public class csItemButtonController : MonoBehaviour
 		_addBox = _addBox.Replace("Count_", string.Empty);
 		// A stored value without digits counts as one box slot.
 		if(_addBox == string.Empty) _addBox = "1";
-		string _memory = csGameInfoController.GetInstance().GetItemCount("AddBox");
-		mAddBoxCount.text = "(" + _memory + "/" + _addBox + ")";	
+		string _addBoxItems = csGameInfoController.GetInstance().GetItemCount("AddBox");
+		mAddBoxCount.text = "(" + _addBoxItems + "/" + _addBox + ")";	
 	}
 	
 	/// <summary>

@@ -606,8 +606,8 @@ public class csMainGameController : csEventReceiver {
 
     public void  FindHeirachyTransform(Transform _object, bool _enable, string _tag = "")
     {
-        csTutorialFindObject mTutorify = this.gameObject.GetComponent<csTutorialFindObject>();
-        mTutorify.FindHeirachyTransform(_object, _enable, _tag);
+        csTutorialFindObject tutorialFindObject = this.gameObject.GetComponent<csTutorialFindObject>();
+        tutorialFindObject.FindHeirachyTransform(_object, _enable, _tag);
     }
 
     /// <summary>
