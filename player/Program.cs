@@ -1,4 +1,4 @@
-// The player: registers the scene table (notes/jobs.md §1), boots the first scene and runs typed commands:
+// The player: registers the scene table, boots the first scene and runs typed commands:
 // tap <object-or-class>[#n] <method> [args] | touch <object-or-class>[#n] | wait <seconds> | screen | back | quit
 using System;
 using System.Collections.Generic;
@@ -40,7 +40,7 @@ public static class Program
 		PlayerPrefs.Save();
 	}
 
-	// The scene table: each scene's root objects and their components (notes/jobs.md §1).
+	// The scene table: each scene's root objects and their components.
 	public static void RegisterScenes()
 	{
 		EngineHost.RegisterScene("Boot", () => Root("IntroLanguage", typeof(csIntroLanguage)));

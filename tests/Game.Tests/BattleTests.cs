@@ -1,4 +1,4 @@
-// The battle scene's jobs (issue 9): waves, roster, map travel, dungeons, quests, deals, auto switches.
+// The battle scene's jobs: waves, roster, map travel, dungeons, quests, deals, auto switches.
 using System;
 using System.Collections.Generic;
 using System.Linq;

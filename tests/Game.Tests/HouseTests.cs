@@ -1,4 +1,4 @@
-// The house's jobs (issue 10): hero shop, hero book, item slots and chests, item info, break and develop, safe,
+// The house's jobs: hero shop, hero book, item slots and chests, item info, break and develop, safe,
 // village and arbeit, mansion dispatch, black market, the house's start (event hero, salary), shop, incentive.
 using System.Linq;
 using UnityEngine;
@@ -232,7 +232,7 @@ public class HouseTests
 		Assert.Equal("1500000", Count("CurrentGold"));
 	}
 
-	// The house builds no stage and no wanted hero: their controllers are not in its scene (issue 14).
+	// The house builds no stage and no wanted hero: their controllers are not in its scene.
 	[Fact]
 	public void House_HoldsNoStageNorWantedController()
 	{

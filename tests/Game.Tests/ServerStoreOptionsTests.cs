@@ -1,4 +1,4 @@
-// Issue 11's jobs, through the server stand-in, the billing stand-in and the options: mail box, ranking and rank
+// Jobs through the server stand-in, the billing stand-in and the options: mail box, ranking and rank
 // rewards, nickname, cash shop, offerwalls and ads, options and coupons, cloud save and load, exit.
 using System;
 using System.Collections.Generic;
