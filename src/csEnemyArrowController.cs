@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Ranged enemy: spots a hero, walks into range, faces it, then attacks once every mAttackSpeed
-/// seconds.
+/// Ranged enemy: spots a hero, walks into range, faces it, then attacks; after each shot it waits
+/// mAttackSpeed before SettingAttack and mAttackSpeed again before the next range check, as the
+/// melee enemy does.
 /// </summary>
 public class csEnemyArrowController : csEnemyBase 
 {

@@ -91,8 +91,8 @@ public class csHeroStrongPopup : MonoBehaviour {
 
 		if(_stroungLevel >0)
 		{
-            // Bonus is ceil(stat * level * 0.1); at level 3 and a cap Hp of 190 that is ceil(57) =
-            // 57.
+            // Bonus is ceil(stat * level * 0.1) in float, as the hero's own stats are; at level 3
+            // and a cap Hp of 190 the product is just above 57, so it gives 58.
             float _upLevel = _stroungLevel;
             _upLevel *= 0.1f;
             _strongHp = UpGradeValue(_strongHp,_upLevel);
