@@ -6,7 +6,7 @@ using Xunit;
 
 public class HouseTests
 {
-	static csPlayerSecure S => csPlayerSecure.GetInstance();
+	static csPlayerSecure Save => csPlayerSecure.GetInstance();
 	static csCashItemInfoManager Cash => csCashItemInfoManager.GetInstance();
 
 	// A returning player: the first run writes its data (intro → story), then the flag the tutorial's end writes
@@ -15,7 +15,7 @@ public class HouseTests
 	{
 		_w.Boot();
 		Assert.True(Start("SceneStory"));
-		S.SetString("TutorialSate", "Y");
+		Save.SetString("TutorialSate", "Y");
 		UnityEngine.SceneManagement.SceneManager.LoadScene("SceneIntro");
 		Assert.True(Start("SceneHouse"));
 		EngineHost.RunSeconds(1);
@@ -51,7 +51,7 @@ public class HouseTests
 		var main = House(w);
 		main.ShowHeroBuyPopup();
 		EngineHost.Step();
-		string key = "Hero_" + int.Parse(S.GetString("HeroBuySlotHero_1").Replace("Index_", "")).ToString("00");
+		string key = "Hero_" + int.Parse(Save.GetString("HeroBuySlotHero_1").Replace("Index_", "")).ToString("00");
 		int price = int.Parse(csPlayerInfoManager.GetInstance().GetXmlData("Hero", key, "BuyPrice"));
 		var heroes = csPlayerInfoManager.GetInstance();
 		int cost = heroes.HaveHeroState(key) == -1 ? price : price / 2;	// an owned hero's card costs half
@@ -65,14 +65,14 @@ public class HouseTests
 		Yes();
 		Assert.Equal("0", Count("CurrentHonor"));
 		Assert.NotEqual(-1, heroes.HaveHeroState(key));
-		Assert.Equal("Y", S.GetString("CharacterBuyIndex_1"));
+		Assert.Equal("Y", Save.GetString("CharacterBuyIndex_1"));
 		Cash.SetItemCount("CurrentGem", "3");
 		GameWorld.Tap("csHeroBuyController", "ButtonActionListReset");
 		Assert.Equal(LO.UILabelString("Text_1_127"), Message());
 		Cash.SetItemCount("CurrentGem", "4");
 		GameWorld.Tap("csHeroBuyController", "ButtonActionListReset");
 		Assert.Equal("0", Count("CurrentGem"));
-		Assert.Equal("N", S.GetString("CharacterBuyIndex_1"));
+		Assert.Equal("N", Save.GetString("CharacterBuyIndex_1"));
 		GameWorld.Tap("csHeroBuyController", "ButtonActionClose");
 		GameWorld.Tap("HeroRecruitPanel(Clone)", "DestoryGameObject");	// the exit clip's end
 		Assert.False(Open("HeroRecruitPanel"));
@@ -91,12 +91,12 @@ public class HouseTests
 		Cash.SetItemCount("CurrentGold", "3500");
 		GameWorld.Tap("csHeroButtonController/mListButton_4", "ButtonActionSlotOpen");	// the 5th slot: 500 gold
 		GameWorld.Tap("MainController/mAnchor_Center/SlotExtendPanel(Clone)/mYesButton", "ButtonAction");
-		Assert.Equal("Count_5", S.GetString("OpenHeroButtonSlotCount"));
+		Assert.Equal("Count_5", Save.GetString("OpenHeroButtonSlotCount"));
 		Assert.Equal("3000", Count("CurrentGold"));
 		Assert.False(Open("SlotExtendPanel"));
 		GameWorld.Tap("csHeroButtonController/mListButton_5", "ButtonActionSlotOpen");
 		GameWorld.Tap("MainController/mAnchor_Center/SlotExtendPanel(Clone)/mNoButton", "ButtonAction");
-		Assert.Equal("Count_5", S.GetString("OpenHeroButtonSlotCount"));
+		Assert.Equal("Count_5", Save.GetString("OpenHeroButtonSlotCount"));
 		Assert.False(Open("SlotExtendPanel"));
 	}
 
@@ -157,7 +157,7 @@ public class HouseTests
 		Cash.SetItemCount("CurrentGem", "5");
 		main.mItemButtonController.mListButton[4].Listener("ButtonActionYes");
 		Assert.Equal("0", Count("CurrentGem"));
-		Assert.Equal("Count_5", S.GetString("OpenHeroItemButtonSlotCount"));
+		Assert.Equal("Count_5", Save.GetString("OpenHeroItemButtonSlotCount"));
 		Assert.True(main.BoxGet(null, "B", 1, "Map"));
 		int boxes = int.Parse(info.GetItemCount("Box"));
 		Cash.SetItemCount("CurrentGem", "2");	// a B box opens for 2 gems
@@ -168,7 +168,7 @@ public class HouseTests
 		GameWorld.Tap("csChestOpenController", "ButtonActionBoxOpen");
 		GameWorld.Tap("csChestOpenController", "Listener", "BoxOpen");	// the opening clip's end
 		Assert.Equal(boxes - 1, int.Parse(info.GetItemCount("Box")));
-		S.SetString("GetIncentiveState_12", "Y");	// the 12th incentive opens the extra box slot
+		Save.SetString("GetIncentiveState_12", "Y");	// the 12th incentive opens the extra box slot
 		Assert.True(main.BoxGet(null, "B", 1, "Map"));
 		Assert.Equal("1", info.GetItemCount("AddBox"));
 	}
@@ -225,7 +225,7 @@ public class HouseTests
 		Cash.SetItemCount("CurrentGold", "0");
 		GameWorld.Tap("csHeroEventPopupController", "ButtonActionClose");	// the event hero, then the day's salary
 		Assert.Equal((700000 / 365).ToString(), Count("CurrentGold"));
-		Assert.Equal("Y", S.GetString("OneDayRewardState"));
+		Assert.Equal("Y", Save.GetString("OneDayRewardState"));
 		Cash.SetItemCount("CurrentGold", "0");
 		Cash.SetItemCount("YearSalary", "2000000000");
 		main.ShowOneDayReward();
@@ -255,7 +255,7 @@ public class HouseTests
 		Assert.Equal(LO.UILabelString("Text_1_127"), Message());
 		Cash.SetItemCount("CurrentGem", "10000");
 		village.ButtonActionHouseCountPlus();
-		Assert.Equal("Count_3", S.GetString("HouseMaxHeroCount"));
+		Assert.Equal("Count_3", Save.GetString("HouseMaxHeroCount"));
 		Assert.True(int.Parse(Count("CurrentGem")) < 10000);
 	}
 
@@ -267,7 +267,7 @@ public class HouseTests
 		main.ButtonActionBlackMarket();
 		EngineHost.Step();
 		Assert.Contains(Program.Screen(), l => l.Contains("BlackMarketPanel") && l.Contains("mTimeLabel: 01:"));
-		int honor = int.Parse(S.GetString("Black_Honor_Count").Replace("Count_", ""));
+		int honor = int.Parse(Save.GetString("Black_Honor_Count").Replace("Count_", ""));
 		Cash.SetItemCount("CurrentHonor", (honor - 1).ToString());
 		GameWorld.Tap("csBlackMarketController", "Listener", "ButtonActionListener", "RESULT=3");	// honor → rainbow stones
 		Yes();
@@ -278,11 +278,11 @@ public class HouseTests
 		Yes();
 		Assert.Equal("0", Count("CurrentHonor"));
 		Assert.Equal((honor / 3000).ToString(), Count("CurrentRainBow"));
-		Assert.Equal("Y", S.GetString("BlackMarket_Slot_3"));
+		Assert.Equal("Y", Save.GetString("BlackMarket_Slot_3"));
 		Cash.SetItemCount("CurrentGem", "10");
 		GameWorld.Tap("csBlackMarketController", "ButtonActionReset");	// a new roll for 10 gems
 		Assert.Equal("0", Count("CurrentGem"));
-		Assert.NotEqual("Y", S.GetString("BlackMarket_Slot_3"));
+		Assert.NotEqual("Y", Save.GetString("BlackMarket_Slot_3"));
 		GameWorld.Tap("csBlackMarketController", "ButtonActionClose");
 		GameWorld.Tap("BlackMarketPanel(Clone)", "DestoryGameObject");	// the exit clip's end
 		Assert.False(Open("BlackMarketPanel"));
@@ -295,8 +295,8 @@ public class HouseTests
 		var main = House(w);
 		main.ButtonActionBlackMarket();
 		EngineHost.Step();
-		S.SetString("Black_Box_Type_0", "Hero");
-		S.SetString("BlackMarket_Slot_0", "N");
+		Save.SetString("Black_Box_Type_0", "Hero");
+		Save.SetString("BlackMarket_Slot_0", "N");
 		Cash.SetItemCount("CurrentRainBow", "1000");
 		GameWorld.Tap("csBlackMarketController", "Listener", "ButtonActionListener", "RESULT=0");
 		Yes();
@@ -311,7 +311,7 @@ public class HouseTests
 		var main = House(w);
 		main.Listener("ButtonActionGoldYes");	// the battle's gold-cap popup's yes
 		Assert.True(Until(() => { EngineHost.Step(); return Program.Screen().Any(l => l.StartsWith("[open]") && l.Contains("ItmeDevelopPanel")); }));
-		Assert.Equal("N", S.GetString("ShowItemDevelopState"));
+		Assert.Equal("N", Save.GetString("ShowItemDevelopState"));
 	}
 
 	[Fact]
@@ -351,7 +351,7 @@ public class HouseTests
 		Assert.Equal("4000", pop.mDisGoldLabel.text);	// Dispatch B_10
 		pop.Listener("DispatchYes");
 		Assert.Equal("36000", heroes.GetHousePopupInfo(0)["DispatchEndTime"]);
-		Assert.Equal("Count_1", S.GetString("DispatchCount"));
+		Assert.Equal("Count_1", Save.GetString("DispatchCount"));
 		var info = heroes.GetHousePopupInfo(0);
 		info["DispatchStartTime"] = (csTimerCheckedUtill.GetInstance().GetTime() - 36000).ToString();	// ten hours later
 		heroes.SetHousePopupInfo(0, info);
@@ -361,7 +361,7 @@ public class HouseTests
 		Cash.SetItemCount("CurrentGold", "0");
 		row.ButtonActionMoveToSlot();
 		Assert.Equal("4000", Count("CurrentGold"));
-		Assert.Equal("Count_0", S.GetString("DispatchCount"));
+		Assert.Equal("Count_0", Save.GetString("DispatchCount"));
 	}
 
 	[Fact]
@@ -398,7 +398,7 @@ public class HouseTests
 		inc.ButtonActionGet();
 		inc.ButtonActionGet();	// the next one needs 2,000,000
 		Assert.Equal("30000", Count("CurrentGold"));
-		Assert.Equal("Count_1", S.GetString("GetIncentiveCount"));
+		Assert.Equal("Count_1", Save.GetString("GetIncentiveCount"));
 		Assert.Equal("0", Count("CurrentGem"));
 	}
 
@@ -444,7 +444,7 @@ public class HouseTests
 		row.mXmlKey = "GameItem";
 		row.mMainController = main;
 		row.mDevelopController = GameWorld.Find<csItemDevelopController>();
-		S.SetString("Map_1_1_State", "Y");
+		Save.SetString("Map_1_1_State", "Y");
 		row.RefreshList(1, 2);
 		int price = int.Parse(row.mItemPrice[0].text), cap = Cap(main);
 		Cash.SetItemCount("CurrentGold", (price - 1).ToString());
@@ -463,11 +463,11 @@ public class HouseTests
 		using var w = new GameWorld(_server: true);
 		var main = House(w);
 		var heroes = csPlayerInfoManager.GetInstance();
-		S.SetString("Map_1_5_State", "Y");	// Parttime 3 (a B job) opens at stage 1-5
+		Save.SetString("Map_1_5_State", "Y");	// Parttime 3 (a B job) opens at stage 1-5
 		main.mHeroButtonController.mListButton[1].ButtonActionInHouse();	// Hero_36, class B
 		Assert.Equal(1, heroes.GetHouseHeroCount());
 		Assert.Equal("3", heroes.GetHouseHeroInfo(0, "ArbeitIndex"));
-		Assert.Equal("Y", S.GetString("Arbeit_State_3"));
+		Assert.Equal("Y", Save.GetString("Arbeit_State_3"));
 		var hero = GameWorld.Find<csHouseController>().mHouseHeroList[0].GetComponent<csHouseHeroController>();
 		int cap = Cap(main);
 		Cash.SetItemCount("CurrentGold", (cap - 100).ToString());
@@ -490,20 +490,20 @@ public class HouseTests
 		Cash.SetItemCount("CurrentGem", "20");
 		GameWorld.Tap("csHeroBuyController", "Listener", "ButtonActionYes");
 		Assert.Equal("0", Count("CurrentGem"));
-		Assert.Equal("Count_4", S.GetString("HeroBuySlotCount"));
-		Assert.StartsWith("Index_", S.GetString("HeroBuySlotHero_3"));
+		Assert.Equal("Count_4", Save.GetString("HeroBuySlotCount"));
+		Assert.StartsWith("Index_", Save.GetString("HeroBuySlotHero_3"));
 		Cash.SetItemCount("CurrentGem", "49");
 		GameWorld.Tap("csHeroBuyController", "Listener", "ButtonActionYes");
 		Assert.Equal(LO.UILabelString("Text_1_127"), Message());
 		int now = csTimerCheckedUtill.GetInstance().GetTime();
-		S.SetString("CharacterBuyIndex_1", "Y");
-		S.SetString("HeroBuyEndTime", "Time_" + (now - 1));	// the 1800 s window is over
+		Save.SetString("CharacterBuyIndex_1", "Y");
+		Save.SetString("HeroBuyEndTime", "Time_" + (now - 1));	// the 1800 s window is over
 		GameWorld.Tap("csHeroBuyController", "ShowHeroBuy");
-		Assert.Equal("N", S.GetString("CharacterBuyIndex_1"));
-		Assert.True(int.Parse(S.GetString("HeroBuyEndTime").Replace("Time_", "")) >= now + 1800);
+		Assert.Equal("N", Save.GetString("CharacterBuyIndex_1"));
+		Assert.True(int.Parse(Save.GetString("HeroBuyEndTime").Replace("Time_", "")) >= now + 1800);
 	}
 
-	static System.Collections.Generic.Dictionary<string, string> R(string _v) => new System.Collections.Generic.Dictionary<string, string> { ["RESULT"] = _v };
+	static System.Collections.Generic.Dictionary<string, string> Result(string _v) => new System.Collections.Generic.Dictionary<string, string> { ["RESULT"] = _v };
 
 	[Fact]
 	public void MonthlyGems_HundredOnceADayWhileTheMonthPackageLasts()
@@ -512,16 +512,16 @@ public class HouseTests
 		var main = House(w);
 		GameWorld.Find<csInAppItemController>().Listener("salarywarrior_package_month");	// the package, bought or from the mail box
 		Cash.SetItemCount("CurrentGem", "0");
-		main.Listener("ButtonActionListener", R("OneDayReward"));	// the day's salary panel closed
+		main.Listener("ButtonActionListener", Result("OneDayReward"));	// the day's salary panel closed
 		Assert.Equal("100", Count("CurrentGem"));
-		Assert.Equal("Count_12", S.GetString("GemMonthCount"));
-		main.Listener("ButtonActionListener", R("OneDayReward"));
+		Assert.Equal("Count_12", Save.GetString("GemMonthCount"));
+		main.Listener("ButtonActionListener", Result("OneDayReward"));
 		Assert.Equal("100", Count("CurrentGem"));
-		S.SetString("GetMonthGemState", "N");	// a later day, none left
-		S.SetString("GemMonthCount", "Count_0");
-		main.Listener("ButtonActionListener", R("OneDayReward"));
+		Save.SetString("GetMonthGemState", "N");	// a later day, none left
+		Save.SetString("GemMonthCount", "Count_0");
+		main.Listener("ButtonActionListener", Result("OneDayReward"));
 		Assert.Equal("100", Count("CurrentGem"));
-		Assert.Equal("N", S.GetString("GemMonthState"));
+		Assert.Equal("N", Save.GetString("GemMonthState"));
 	}
 
 	[Fact]
@@ -530,34 +530,34 @@ public class HouseTests
 		using var w = new GameWorld(_server: true);
 		var main = House(w);
 		int now = csTimerCheckedUtill.GetInstance().GetTime();
-		S.SetString("ShopFreeBoxStartTime", "Time_" + (now - 28700));
+		Save.SetString("ShopFreeBoxStartTime", "Time_" + (now - 28700));
 		main.ButtonActionShowShop();
 		EngineHost.Step();
 		var shop = main.mPopupController.mShopController;
 		var chest = shop.GetComponent<csShopChestBaseController>();
 		chest.ButtonActionFreeBoxGet();
 		Assert.Equal(LO.UILabelString("Text_1_148"), Message());
-		S.SetString("ShopFreeBoxStartTime", "Time_" + (now - 28800));
+		Save.SetString("ShopFreeBoxStartTime", "Time_" + (now - 28800));
 		chest.enabled = false;
 		chest.enabled = true;	// the chest tab shown again
 		chest.ButtonActionFreeBoxGet();
 		Assert.Contains(Program.Screen(), l => l.StartsWith("[open]") && l.Contains("ChestOpenPanel"));
-		Assert.Equal("Ready", S.GetString("ShopFreeBoxOpenState"));
+		Assert.Equal("Ready", Save.GetString("ShopFreeBoxOpenState"));
 		var up = shop.GetComponent<csShopItemBaseController>();
 		Cash.SetItemCount("CurrentGem", "39");
-		up.Listener("ButtonActionListener", R("GoldMinePlus"));
+		up.Listener("ButtonActionListener", Result("GoldMinePlus"));
 		Assert.Equal(LO.UILabelString("Text_1_127"), Message());
 		Cash.SetItemCount("CurrentGem", "40");
-		up.Listener("ButtonActionListener", R("GoldMinePlus"));
+		up.Listener("ButtonActionListener", Result("GoldMinePlus"));
 		Assert.Equal("0", Count("CurrentGem"));
 		Assert.Equal("1", Count("GoldMineGoldPlusLevel"));
 		Assert.Equal("20", up.mDiePriceLabel.text);	// the honor that the upgrades charge
 		Assert.Equal("20", up.mHpPriceLabel.text);
 		Cash.SetItemCount("CurrentHonor", "19");
-		up.Listener("ButtonActionListener", R("DieTimeAdd"));
+		up.Listener("ButtonActionListener", Result("DieTimeAdd"));
 		Assert.Equal(LO.UILabelString("Text_1_128"), Message());
 		Cash.SetItemCount("CurrentHonor", "20");
-		up.Listener("ButtonActionListener", R("DieTimeAdd"));
+		up.Listener("ButtonActionListener", Result("DieTimeAdd"));
 		Assert.Equal("0", Count("CurrentHonor"));
 		Assert.Equal("1", Count("DieTimeAddCount"));
 	}

@@ -9,7 +9,7 @@ using Xunit;
 
 public class ServerStoreOptionsTests
 {
-	static csPlayerSecure S => csPlayerSecure.GetInstance();
+	static csPlayerSecure Save => csPlayerSecure.GetInstance();
 	static string Count(string _key) => csCashItemInfoManager.GetInstance().GetItemCount(_key);
 	static string Plus(string _count, int _add) => (int.Parse(_count) + _add).ToString();
 
@@ -35,9 +35,9 @@ public class ServerStoreOptionsTests
 	static csMainGameController House(GameWorld _w, Action _between = null)
 	{
 		_w.Boot();
-		Assert.True(Wait(() => S.GetString("OpenHeroButtonSlot_0") == "Y"));	// the new player's heroes (csIntroController.cs:240)
+		Assert.True(Wait(() => Save.GetString("OpenHeroButtonSlot_0") == "Y"));	// the new player's heroes (csIntroController.cs:240)
 		Assert.True(Start("SceneStory"));
-		S.SetString("TutorialSate", "Y");
+		Save.SetString("TutorialSate", "Y");
 		_between?.Invoke();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("SceneIntro");
 		Assert.True(Start("SceneHouse"));
@@ -80,12 +80,12 @@ public class ServerStoreOptionsTests
 		Assert.Equal(Plus(gem, 50), Count("CurrentGem"));
 		pack.ButtonActilRead();
 		box.ButtonActionGetItem();	// a package, through the in-app item controller
-		Assert.Equal("Y", S.GetString("GemMonthState"));
+		Assert.Equal("Y", Save.GetString("GemMonthState"));
 		Assert.Equal(Plus(gem, 250), Count("CurrentGem"));
 
 		box.ButtonAcionDeleteMail();
 		Assert.Equal("0 / 0", box.mListLabel.text);
-		Assert.Equal(2, S.GetString("UserLocalMailReadState").Split("\"STATE\":\"DELETE\"").Length - 1);
+		Assert.Equal(2, Save.GetString("UserLocalMailReadState").Split("\"STATE\":\"DELETE\"").Length - 1);
 	}
 
 	[Fact]
@@ -116,11 +116,11 @@ public class ServerStoreOptionsTests
 		Data(w, "rankEnd", "\"2099-01-10\"");
 		var main = House(w, () => { Data(w, "rankEnd", "\"2099-01-17\""); Data(w, "pastRankEnd", "\"2099-01-10\""); });	// a period closed
 		string uid = csStringUtill.GetUniqueKeyCloud();
-		S.SetString("UserNickName", "Hero11");
+		Save.SetString("UserNickName", "Hero11");
 		Data(w, "nicks", "{\"other\":\"Rival\",\"" + uid + "\":\"Hero11\"}");
 		Data(w, "results", "{\"M\":{\"other\":{\"floor\":9,\"time\":50},\"" + uid + "\":{\"floor\":5,\"time\":125}}}");
 		Data(w, "pastRanks", "{\"M\":{\"" + uid + "\":{\"rank\":2,\"percentage\":\"50\"}},\"C\":{\"" + uid + "\":{\"rank\":30,\"percentage\":\"7.5\"}}}");
-		Assert.Equal("Y", S.GetString("RankEndState"));
+		Assert.Equal("Y", Save.GetString("RankEndState"));
 
 		main.mPopupController.mEventPopupController.ButtonActionClose();	// the day's salary first
 		Click(main, "OneDayReward");	// then, with a nickname, the rank reward
@@ -128,10 +128,10 @@ public class ServerStoreOptionsTests
 		Assert.True(Wait(() => reward.mDevilRankLabel.text != ""));
 		Assert.Equal(new[] { "2", "50%", "200", "x4", "30", "7%", "100", "x2" }, new[] { reward.mDevilRankLabel.text, reward.mDevilInTopLabel.text,
 			reward.mDevilGemLabel.text, reward.mDevilBoxLabel.text, reward.mHeavenRankLabel.text, reward.mHeavenInTopLabel.text, reward.mHeavenRainbowLabel.text, reward.mHeavenBoxLabel.text });
-		string mails = S.GetString("UserLocalMailReadState");
+		string mails = Save.GetString("UserLocalMailReadState");
 		foreach (string m in new[] { "\"item\":\"Gem\",\"desc\":\"C\",\"count\":\"200\"", "\"item\":\"ItemBox\",\"desc\":\"SS\",\"count\":\"4\"",
 			"\"item\":\"RainBow\",\"desc\":\"C\",\"count\":\"100\"", "\"item\":\"ItemBox\",\"desc\":\"W\",\"count\":\"2\"" }) Assert.Contains(m, mails);
-		Assert.Equal("N", S.GetString("RankEndState"));
+		Assert.Equal("N", Save.GetString("RankEndState"));
 		reward.ButtonActionClose();
 
 		main.ButtonActionShowOptionPopup();
@@ -158,7 +158,7 @@ public class ServerStoreOptionsTests
 		Assert.True(Wait(() => reward.mDevilRankLabel.text != ""));	// pastRank answers status -1
 		Assert.Equal("-", reward.mHeavenRankLabel.text);
 		Assert.Equal("x0", reward.mDevilBoxLabel.text);
-		Assert.Equal("", S.GetString("UserLocalMailReadState"));
+		Assert.Equal("", Save.GetString("UserLocalMailReadState"));
 	}
 
 	[Fact]
@@ -178,7 +178,7 @@ public class ServerStoreOptionsTests
 		nick.ButtonActionNickNameIdentify();
 		Assert.True(Wait(() => nick.mNoticeLabel.text.StartsWith("[5DA210FF]")));
 		nick.ButtonActionNickNameCreate();
-		Assert.True(Wait(() => S.GetString("UserNickName") == "Hero11"));
+		Assert.True(Wait(() => Save.GetString("UserNickName") == "Hero11"));
 		Assert.Contains("\"" + csStringUtill.GetUniqueKeyCloud() + "\": \"Hero11\"", File.ReadAllText(w.ServerDataFile));
 	}
 
@@ -197,7 +197,7 @@ public class ServerStoreOptionsTests
 		shop.mEventPopupController.ButtonActionSlot_3();
 		EngineHost.RunSeconds(1);
 		Assert.Equal(gem, Count("CurrentGem"));
-		Assert.NotEqual("Y", S.GetString("GemMonthState"));
+		Assert.NotEqual("Y", Save.GetString("GemMonthState"));
 		Assert.DoesNotContain("salarywarrior", File.ReadAllText(w.ServerDataFile));
 
 		AndroidInAppPurchaseManager.TestAnswerPaid("salarywarrior_inapp_5500");	// paid, and verified (GameWorld.Dispose resets it)
@@ -207,7 +207,7 @@ public class ServerStoreOptionsTests
 		Assert.Equal("1", Count("InAppCount"));
 		AndroidInAppPurchaseManager.TestAnswerPaid("salarywarrior_package_month");
 		shop.mEventPopupController.ButtonActionSlot_3();
-		Assert.True(Wait(() => S.GetString("GemMonthState") == "Y"));
+		Assert.True(Wait(() => Save.GetString("GemMonthState") == "Y"));
 		Assert.Equal(Plus(gem, 250), Count("CurrentGem"));
 		Assert.Contains("\"productId\": \"salarywarrior_package_month\"", File.ReadAllText(w.ServerDataFile));
 	}
@@ -241,7 +241,7 @@ public class ServerStoreOptionsTests
 		Assert.Equal("UnityAddHonorYes_NoHave", offer.mYesTag);
 		offer.ButtonActionYes();
 		Assert.InRange(int.Parse(Count("CurrentHonor")), 50, 300);
-		Assert.Equal("Count_2", S.GetString("UnityAddHonorCount"));
+		Assert.Equal("Count_2", Save.GetString("UnityAddHonorCount"));
 	}
 
 	[Fact]
@@ -251,17 +251,17 @@ public class ServerStoreOptionsTests
 		var main = House(w);
 		main.ButtonActionShowOptionPopup();
 		csOptionPopupSetting opt = main.mPopupController.mOptionPopupController;
-		S.SetString("BGM_AudioOption", "Y");
+		Save.SetString("BGM_AudioOption", "Y");
 		opt.ButtonActionBgm();
-		Assert.Equal(("N", 0f), (S.GetString("BGM_AudioOption"), AudioController.GetCategoryVolume("BGM")));
+		Assert.Equal(("N", 0f), (Save.GetString("BGM_AudioOption"), AudioController.GetCategoryVolume("BGM")));
 		opt.ButtonActionBgm();
-		Assert.Equal(("Y", 1f), (S.GetString("BGM_AudioOption"), AudioController.GetCategoryVolume("Sound")));
-		string damage = S.GetString("DamageLabelState"), push = S.GetString("BoxPushState");
+		Assert.Equal(("Y", 1f), (Save.GetString("BGM_AudioOption"), AudioController.GetCategoryVolume("Sound")));
+		string damage = Save.GetString("DamageLabelState"), push = Save.GetString("BoxPushState");
 		opt.ButtonActionDamageLabel();
 		opt.ButtonActionBoxPush();
-		Assert.Equal(damage == "Y" ? "N" : "Y", S.GetString("DamageLabelState"));
-		Assert.Equal(push == "Y" ? "N" : "Y", S.GetString("BoxPushState"));
-		Assert.Equal(opt.mDamageOnObj.activeSelf, S.GetString("DamageLabelState") == "Y");
+		Assert.Equal(damage == "Y" ? "N" : "Y", Save.GetString("DamageLabelState"));
+		Assert.Equal(push == "Y" ? "N" : "Y", Save.GetString("BoxPushState"));
+		Assert.Equal(opt.mDamageOnObj.activeSelf, Save.GetString("DamageLabelState") == "Y");
 		opt.ButtonActionUserCodePopup();
 		Assert.Equal(csStringUtill.GetUniqueKeyCloud().Replace("l", "[5CD1E5]l[-]"), opt.mUserCodeLabel.text);
 	}
@@ -298,10 +298,10 @@ public class ServerStoreOptionsTests
 		Assert.Equal(LO.UILabelString("Text_1_346"), Coupon("NOSUCH"));
 		Assert.Equal(LO.UILabelString("Text_1_346"), Coupon(""));
 		Assert.Equal(LO.UILabelString("Text_1_347"), Coupon("OLD"));
-		string slots = S.GetString("OpenHeroItemButtonSlotCount");
-		S.SetString("OpenHeroItemButtonSlotCount", "Count_0");
+		string slots = Save.GetString("OpenHeroItemButtonSlotCount");
+		Save.SetString("OpenHeroItemButtonSlotCount", "Count_0");
 		Assert.Equal(LO.UILabelString("Text_1_122"), Coupon("SWORD"));	// no free slot: the coupon is kept
-		S.SetString("OpenHeroItemButtonSlotCount", slots);
+		Save.SetString("OpenHeroItemButtonSlotCount", slots);
 		Assert.Equal(LO.UILabelString("Text_1_155"), Coupon("SWORD"));
 
 		opt.mCouponMsgLabel.text = "";
@@ -331,7 +331,7 @@ public class ServerStoreOptionsTests
 		foreach (string f in Directory.GetFiles(Path.Combine(w.Dir, "persistent"))) File.Delete(f);
 		Program.RegisterScenes();
 		w.Boot();
-		Assert.True(Wait(() => S.GetString("LoadState") == "Y"));
+		Assert.True(Wait(() => Save.GetString("LoadState") == "Y"));
 		Assert.Equal("SceneIntro", EngineHost.ActiveScene);
 		Assert.Equal("777", Count("CurrentGem"));
 		Assert.True(Start("SceneHouse"));
