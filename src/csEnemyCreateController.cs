@@ -3435,38 +3435,29 @@ public class csEnemyCreateController : csEventReceiver
                 {
                     if (mMapNumber == 1)
                     {
-                        // The kill target is reset to its base value here. StageSetting then adds
-                        // 5 for every full 5 stages, so the two must stay in this order.
                         mTempDamage += 1;
-                        mEnemyDieMaxCount = 10;
                     }
                     else if (mMapNumber == 2)
                     {
                         mTempDamage += 1;
                         mTempMagic += 1;
-                        mEnemyDieMaxCount = 14;
                     }
                     else if (mMapNumber == 3)
                     {
                         mTempMagic += 2;
-                        mEnemyDieMaxCount = 18;
                     }
                     else if (mMapNumber == 4)
                     {
                         mTempDamage += 2;
-                        mEnemyDieMaxCount = 22;
                     }
                     else if (mMapNumber == 5)
                     {
                         mTempDamage += 3;
-                        mEnemyDieMaxCount = 26;
                     }
                     else if (mMapNumber == 6)
                     {
                         mTempDamage += 3;
                         mTempMagic += 3;
-                        // Map 6 uses a base of 30 here, while CreateMap starts the same map at 15.
-                        mEnemyDieMaxCount = 30;
                     }
 
                     mStageNumber++;
@@ -3494,7 +3485,6 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = mStageNumber - 1;
                     mMagicDamageDown = 0;
-                    mEnemyDieMaxCount = 10;
                 }
                 else if (mMapNumber == 2)
                 {
@@ -3503,7 +3493,6 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = mStageNumber - 1;
                     mMagicDamageDown = mStageNumber - 1;
-                    mEnemyDieMaxCount = 14;
                 }
                 else if (mMapNumber == 3)
                 {
@@ -3512,7 +3501,6 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = 0;
                     mMagicDamageDown = (mStageNumber - 1) * 2;
-                    mEnemyDieMaxCount = 18;
                 }
                 else if (mMapNumber == 4)
                 {
@@ -3521,7 +3509,6 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = (mStageNumber - 1) * 2;
                     mMagicDamageDown = 0;
-                    mEnemyDieMaxCount = 22;
                 }
                 else if (mMapNumber == 5)
                 {
@@ -3530,7 +3517,6 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = (mStageNumber - 1) * 3;
                     mMagicDamageDown = 0;
-                    mEnemyDieMaxCount = 26;
                 }
                 else if (mMapNumber == 6)
                 {
@@ -3539,7 +3525,6 @@ public class csEnemyCreateController : csEventReceiver
 
                     mDamageDown = (mStageNumber - 1) * 3;
                     mMagicDamageDown = (mStageNumber - 1) * 3;
-                    mEnemyDieMaxCount = 30;
                 }
 
                 StageSetting();
@@ -3560,37 +3545,29 @@ public class csEnemyCreateController : csEventReceiver
             {
                 if (mMapNumber == 1)
                 {
-                    // The kill target is reset to its base value here, as when moving forward,
-                    // before StageSetting adds the stage bonus.
                     mTempDamage -= 1;
-                    mEnemyDieMaxCount = 10;
                 }
                 else if (mMapNumber == 2)
                 {
                     mTempDamage -= 1;
                     mTempMagic -= 1;
-                    mEnemyDieMaxCount = 14;
                 }
                 else if (mMapNumber == 3)
                 {
                     mTempMagic -= 2;
-                    mEnemyDieMaxCount = 18;
                 }
                 else if (mMapNumber == 4)
                 {
                     mTempDamage -= 2;
-                    mEnemyDieMaxCount = 22;
                 }
                 else if (mMapNumber == 5)
                 {
                     mTempDamage -= 3;
-                    mEnemyDieMaxCount = 26;
                 }
                 else if (mMapNumber == 6)
                 {
                     mTempDamage -= 3;
                     mTempMagic -= 3;
-                    mEnemyDieMaxCount = 30;
                 }
 
                 mStageNumber--;
@@ -3614,7 +3591,6 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = mStageNumber - 1;
                         mMagicDamageDown = 0;
-                        mEnemyDieMaxCount = 10;
                     }
                     else if (mMapNumber == 2)
                     {
@@ -3623,7 +3599,6 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = mStageNumber - 1;
                         mMagicDamageDown = mStageNumber - 1;
-                        mEnemyDieMaxCount = 14;
                     }
                     else if (mMapNumber == 3)
                     {
@@ -3632,7 +3607,6 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = 0;
                         mMagicDamageDown = (mStageNumber - 1) * 2;
-                        mEnemyDieMaxCount = 18;
                     }
                     else if (mMapNumber == 4)
                     {
@@ -3641,7 +3615,6 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = (mStageNumber - 1) * 2;
                         mMagicDamageDown = 0;
-                        mEnemyDieMaxCount = 22;
                     }
                     else if (mMapNumber == 5)
                     {
@@ -3650,7 +3623,6 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = (mStageNumber - 1) * 3;
                         mMagicDamageDown = 0;
-                        mEnemyDieMaxCount = 26;
                     }
                     else if (mMapNumber == 6)
                     {
@@ -3659,7 +3631,6 @@ public class csEnemyCreateController : csEventReceiver
 
                         mDamageDown = (mStageNumber - 1) * 3;
                         mMagicDamageDown = (mStageNumber - 1) * 3;
-                        mEnemyDieMaxCount = 30;
                     }
 
                     StageSetting();
@@ -3725,6 +3696,13 @@ public class csEnemyCreateController : csEventReceiver
         mBossStage = false;
 
         mBossProgressbar.gameObject.SetActive(true);
+
+        // Every stage move starts the kill target from the map's base (10, 14, ... 30 for maps 1
+        // to 6; CreateMap starts map 6 at 15), then adds the stage bonus.
+        if (mMapNumber >= 1 && mMapNumber <= 6)
+        {
+            mEnemyDieMaxCount = 10 + (mMapNumber - 1) * 4;
+        }
 
         int tTemp = mStageNumber;
 
