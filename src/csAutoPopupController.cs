@@ -88,7 +88,7 @@ public class csAutoPopupController : csEventReceiver
         if (_tag == "UnityAddSkillYes")
         {
             // Data Setting
-            csPlayerSecure.GetInstance().SetString("UnityAddState", "HeroSpeedUp");
+            csPlayerSecure.GetInstance().SetString("UnityAddState", "Skill");
             csSolrofenInAppManager.GetInstance().ShowUnityAD();
         }
         else  if (_tag == "UnityAddSkillYes_NoHave")

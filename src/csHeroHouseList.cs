@@ -521,15 +521,14 @@ public class csHeroHouseList : csEventReceiver
             int round = 0;
             int yearSalary = int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("YearSalary"));
             // The number of dispatches allowed at once depends on YearSalary: 3, 6 or 9 by band,
-            // and 10 from 1,200,000,000 up. Round is never 0, so the Text_1_432 branch is not
-            // reached.
-            if( yearSalary < 100000000 ){
+            // and 10 from 1,200,000,000 up. Below 1,000,000 round stays 0 and dispatch is refused.
+            if( yearSalary >= 1000000 && yearSalary < 100000000 ){
                 round = 3;
             }else if( yearSalary >= 100000000 && yearSalary < 500000000 ){
                 round = 6;
             }else if( yearSalary >= 500000000 && yearSalary < 1200000000 ){
                 round = 9;
-            }else{
+            }else if( yearSalary >= 1200000000 ){
                 round = 10;
             }
 

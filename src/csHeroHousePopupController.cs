@@ -79,15 +79,15 @@ public class csHeroHousePopupController : csEventReceiver {
 		}
 		string _maxDispatchCount = "0";
 		// The dispatch limit comes from the yearly salary. For example, 150,000,000 falls in the
-		// second tier and gives 6, and 1,200,000,000 or more gives 10.
+		// second tier and gives 6, 1,200,000,000 or more gives 10, and below 1,000,000 it is 0.
 		int _salary =  int.Parse(csCashItemInfoManager.GetInstance().GetItemCount("YearSalary"));
-		if( _salary<100000000){
+		if( _salary>= 1000000 && _salary<100000000){
 			_maxDispatchCount = "3";
 		}else if( _salary>= 100000000 && _salary<500000000 ){
 			_maxDispatchCount = "6";
 		}else if( _salary>= 500000000 && _salary<1200000000 ){
 			_maxDispatchCount = "9";
-		}else{
+		}else if( _salary>= 1200000000 ){
 			_maxDispatchCount = "10";
 		}
 

@@ -425,6 +425,9 @@ public class BattleTests
 		ask = All<csSlotBuyPopup>().Last();
 		Assert.Equal("UnityAddSkillYes_NoHave", ask.mYesButton.mTag);
 		Assert.False(ask.mYesButton.gameObject.activeSelf);	// no ad: the offer is shown under a cover, with no yes
+		GameWorld.Tap("csAutoPopupController", "Listener", "UnityAddSkillYes");	// the yes when an ad is ready
+		GameWorld.Tap("MainController", "UnityAddEnd");	// what the finished ad calls
+		Assert.Equal("Y", Get("SkillAutoState"));
 		GameWorld.Tap("csAutoPopupController", "ButtonAction_3_On");
 		Assert.NotEqual("Y", Get("GetGoldAutoState"));	// auto gold needs the Item_06 upgrade
 		csCashItemInfoManager.GetInstance().SetItemCount("Item_06_Level", "1");

@@ -346,6 +346,10 @@ public class HouseTests
 		EngineHost.Step();
 		var pop = main.mPopupController.mHousePopupController;
 		var row = pop.mList[0];
+		Assert.EndsWith("(0/0)", pop.mDispatchCountLabel.text);	// a new player's 700,000 salary
+		row.ButtonActionDispatch();
+		Assert.Equal(LO.UILabelString("Text_1_432"), Message());
+		Cash.SetItemCount("YearSalary", "1000000");
 		row.ButtonActionDispatch();
 		pop.Listener("SelectTime", new System.Collections.Generic.Dictionary<string, string> { ["RESULT"] = "3" });
 		Assert.Equal("4000", pop.mDisGoldLabel.text);	// Dispatch B_10
@@ -400,6 +404,16 @@ public class HouseTests
 		Assert.Equal("30000", Count("CurrentGold"));
 		Assert.Equal("Count_1", Save.GetString("GetIncentiveCount"));
 		Assert.Equal("0", Count("CurrentGem"));
+		var heroes = csPlayerInfoManager.GetInstance();
+		var hero = new System.Collections.Generic.Dictionary<string, string>(heroes.GetHeroInfo(0)) { ["Key"] = "Hero_54", ["HeroUpGradeCount"] = "10" };	// the 5th milestone's hero, no copy needed any more
+		heroes.AddHeroInfoDic(hero);
+		Save.SetString("OpenHeroButtonSlot_" + heroes.GetHeroCount(), "Y");
+		Save.SetString("GetIncentiveCount", "Count_4");
+		Cash.SetItemCount("YearSalary", "8000000");
+		Cash.SetItemCount("CurrentHonor", "0");
+		inc.ShowIncentivePopup();
+		inc.ButtonActionGet();
+		Assert.Equal("8000", Count("CurrentHonor"));	// its BuyPrice, once
 	}
 
 	[Fact]
